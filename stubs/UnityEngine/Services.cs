@@ -1,0 +1,188 @@
+// Stand-in for the engine's services: Debug (standard output, one line each), PlayerPrefs (a JSON file
+// under Application.persistentDataPath), Application (paths, Quit), Screen, SleepTimeout and Resources.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    public static class Debug
+    {
+        static readonly object gate = new object();
+
+        /// <summary>Every line logged, for tests that read what the program said; the host prints them too.</summary>
+        public static event Action<LogType, string> Logged;
+
+        static void Write(LogType type, object message)
+        {
+            string text = message?.ToString() ?? "Null";
+            text = text.Replace("\r", "").Replace("\n", " | ");
+            string prefix = type == LogType.Log ? "" : type.ToString().ToUpperInvariant() + ": ";
+            lock (gate)
+            {
+                if (!Quiet) Console.Out.WriteLine(prefix + text);
+            }
+            Logged?.Invoke(type, text);
+        }
+
+        /// <summary>Tests may silence the standard output.</summary>
+        public static bool Quiet { get; set; }
+
+        public static void Log(object message) => Write(LogType.Log, message);
+        public static void Log(object message, Object context) => Write(LogType.Log, message);
+        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
+        public static void LogWarning(object message) => Write(LogType.Warning, message);
+        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
+        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
+        public static void LogError(object message) => Write(LogType.Error, message);
+        public static void LogError(object message, Object context) => Write(LogType.Error, message);
+        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
+        public static void LogException(Exception exception) => Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message + " " + exception.StackTrace);
+        public static void Assert(bool condition, object message = null) { if (!condition) Write(LogType.Assert, message ?? "Assertion failed"); }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f) { }
+    }
+
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, JsonElement> values;
+        static string loadedFrom;
+
+        static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+
+        static Dictionary<string, JsonElement> Values
+        {
+            get
+            {
+                // The data folder may change between tests; the file is read again when it does.
+                if (values == null || loadedFrom != FilePath)
+                {
+                    loadedFrom = FilePath;
+                    values = File.Exists(loadedFrom)
+                        ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(loadedFrom)) ?? new Dictionary<string, JsonElement>()
+                        : new Dictionary<string, JsonElement>();
+                }
+                return values;
+            }
+        }
+
+        static void Put(string key, object value)
+        {
+            Values[key] = JsonSerializer.SerializeToElement(value);
+            Save();
+        }
+
+        public static void Save()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(Values, new JsonSerializerOptions { WriteIndented = true }));
+        }
+
+        public static bool HasKey(string key) => Values.ContainsKey(key);
+        public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
+        public static void DeleteAll() { Values.Clear(); Save(); }
+
+        public static void SetInt(string key, int value) => Put(key, value);
+        public static void SetFloat(string key, float value) => Put(key, value);
+        public static void SetString(string key, string value) => Put(key, value);
+
+        public static int GetInt(string key, int defaultValue = 0) =>
+            Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? (v.TryGetInt32(out int i) ? i : (int)v.GetDouble()) : defaultValue;
+
+        public static float GetFloat(string key, float defaultValue = 0f) =>
+            Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? (float)v.GetDouble() : defaultValue;
+
+        public static string GetString(string key, string defaultValue = "") =>
+            Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
+    }
+
+    public enum RuntimePlatform { WindowsPlayer, WindowsEditor, OSXPlayer, OSXEditor, LinuxPlayer, LinuxEditor, Android, IPhonePlayer }
+
+    public static class Application
+    {
+        /// <summary>From APP_DATA_DIR when it is set (tests and tries use a fresh folder), else a folder under the home.</summary>
+        public static string persistentDataPath
+        {
+            get
+            {
+                string dir = Environment.GetEnvironmentVariable("APP_DATA_DIR");
+                if (string.IsNullOrEmpty(dir))
+                    dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "golf-monitor");
+                Directory.CreateDirectory(dir);
+                return dir.Replace('\\', '/');
+            }
+        }
+
+        /// <summary>StreamingAssets beside the running program.</summary>
+        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets").Replace('\\', '/');
+
+        public static string dataPath => Path.Combine(AppContext.BaseDirectory, "Data").Replace('\\', '/');
+
+        public static string temporaryCachePath
+        {
+            get { string d = Path.Combine(Path.GetTempPath(), "golf-monitor-cache"); Directory.CreateDirectory(d); return d; }
+        }
+
+        public static string version { get; set; } = "1.0";
+        public static int targetFrameRate { get; set; } = -1;
+        public static bool isPlaying => true;
+        public static bool isEditor => false;
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static bool runInBackground { get; set; }
+
+        public static void Quit() => Player.Quit();
+        public static void Quit(int exitCode) => Player.Quit();
+        public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
+    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
+
+    public struct Resolution
+    {
+        public int width;
+        public int height;
+        public int refreshRate;
+    }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1920;
+        public static int height { get; set; } = 1080;
+        public static float dpi => 96f;
+        public static Rect safeArea => new Rect(0f, 0f, width, height);
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static bool fullScreen { get; set; }
+        public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+        public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; }
+    }
+
+    /// <summary>No asset is bundled: each load gives a blank asset of the asked type, named after its path.</summary>
+    public static class Resources
+    {
+        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+
+        public static Object Load(string path, Type type)
+        {
+            Object asset = typeof(ScriptableObject).IsAssignableFrom(type)
+                ? ScriptableObject.CreateInstance(type)
+                : (Object)Activator.CreateInstance(type, true);
+            asset.name = Path.GetFileName(path);
+            return asset;
+        }
+
+        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
+    }
+}

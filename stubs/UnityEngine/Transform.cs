@@ -1,0 +1,261 @@
+// Stand-in for UnityEngine.Transform and RectTransform: the parent/child tree, local and world position,
+// rotation and scale, lookups by name, and the RectTransform layout members as plain stored values.
+// Every GameObject of the stand-in carries a RectTransform, so UI code finds one wherever it looks.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum Space { World, Self }
+
+    public class Transform : Component, IEnumerable
+    {
+        internal readonly List<Transform> children = new List<Transform>();
+        Transform parentTransform;
+
+        public Vector3 localPosition { get; set; }
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        public Vector3 localScale { get; set; } = Vector3.one;
+
+        internal void CopyLocalFrom(Transform other)
+        {
+            localPosition = other.localPosition;
+            localRotation = other.localRotation;
+            localScale = other.localScale;
+            if (this is RectTransform rt && other is RectTransform ro) rt.CopyRectFrom(ro);
+        }
+
+        public Transform parent
+        {
+            get { return parentTransform; }
+            set { SetParent(value, true); }
+        }
+
+        public Transform root
+        {
+            get { Transform t = this; while (t.parentTransform != null) t = t.parentTransform; return t; }
+        }
+
+        public int childCount => children.Count;
+
+        public void SetParent(Transform newParent) => SetParent(newParent, true);
+
+        public void SetParent(Transform newParent, bool worldPositionStays)
+        {
+            if (newParent == parentTransform) return;
+            bool wasActive = gameObject.activeInHierarchy;
+            Vector3 worldPos = position;
+            Quaternion worldRot = rotation;
+            Vector3 worldScale = lossyScale;
+            if (wasActive && newParent != null && !newParent.gameObject.activeInHierarchy) gameObject.DeactivateHierarchy();
+            SetParentInternal(newParent, false);
+            if (worldPositionStays)
+            {
+                position = worldPos;
+                rotation = worldRot;
+                Vector3 ps = newParent != null ? newParent.lossyScale : Vector3.one;
+                localScale = new Vector3(Div(worldScale.x, ps.x), Div(worldScale.y, ps.y), Div(worldScale.z, ps.z));
+            }
+            if (!wasActive && gameObject.activeInHierarchy) gameObject.ActivateHierarchy();
+        }
+
+        static float Div(float a, float b) => b == 0f ? a : a / b;
+
+        internal void SetParentInternal(Transform newParent, bool keepWorld)
+        {
+            parentTransform?.children.Remove(this);
+            parentTransform = newParent;
+            newParent?.children.Add(this);
+        }
+
+        /// <summary>
+        /// A placeholder object answers for children it does not have by adding blank ones, as scene content
+        /// would hold them.
+        /// </summary>
+        public Transform GetChild(int index)
+        {
+            if (gameObject.isPlaceholder)
+                while (children.Count <= index)
+                    Placeholders.AddBlankChild(this, "Child" + children.Count);
+            if (index < 0 || index >= children.Count) throw new UnityException("Transform child out of bounds");
+            return children[index];
+        }
+
+        public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
+
+        public void SetSiblingIndex(int index)
+        {
+            if (parentTransform == null) return;
+            var list = parentTransform.children;
+            list.Remove(this);
+            list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
+        }
+
+        public void SetAsFirstSibling() => SetSiblingIndex(0);
+        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+
+        public void DetachChildren()
+        {
+            foreach (var c in children.ToList()) c.SetParent(null, true);
+        }
+
+        public bool IsChildOf(Transform other)
+        {
+            for (Transform t = this; t != null; t = t.parentTransform) if (t == other) return true;
+            return false;
+        }
+
+        /// <summary>A child by name, or a descendant by path "a/b".</summary>
+        public Transform Find(string path)
+        {
+            Transform current = this;
+            foreach (var part in path.Split('/'))
+            {
+                if (part.Length == 0) continue;
+                current = current.children.FirstOrDefault(c => c.name == part);
+                if (current == null) return null;
+            }
+            return current;
+        }
+
+        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
+
+        // ---------------------------------------------------------------- world space
+
+        public Vector3 position
+        {
+            get { return parentTransform == null ? localPosition : parentTransform.TransformPoint(localPosition); }
+            set { localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
+        }
+
+        public Quaternion rotation
+        {
+            get { return parentTransform == null ? localRotation : parentTransform.rotation * localRotation; }
+            set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
+        }
+
+        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+
+        public Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
+
+        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
+        public Vector3 right => rotation * Vector3.right;
+        public Vector3 up => rotation * Vector3.up;
+
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            Vector3 v = localPosition + localRotation * Vector3.Scale(localScale, p);
+            return parentTransform == null ? v : parentTransform.TransformPoint(v);
+        }
+
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 v = parentTransform == null ? p : parentTransform.InverseTransformPoint(p);
+            v = Quaternion.Inverse(localRotation) * (v - localPosition);
+            return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
+        }
+
+        public Vector3 TransformDirection(Vector3 d) => rotation * d;
+        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
+
+        public void Translate(Vector3 translation, Space relativeTo = Space.Self) =>
+            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
+
+        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
+        {
+            Quaternion q = Quaternion.Euler(eulers);
+            if (relativeTo == Space.Self) localRotation = localRotation * q;
+            else rotation = q * rotation;
+        }
+
+        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
+
+        public void LookAt(Transform target) => LookAt(target.position);
+        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        {
+            Vector3 d = worldPosition - position;
+            if (d.sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(d, worldUp);
+        }
+    }
+
+    public class RectTransform : Transform
+    {
+        public enum Axis { Horizontal, Vertical }
+        public enum Edge { Left, Right, Top, Bottom }
+
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
+
+        internal void CopyRectFrom(RectTransform o)
+        {
+            anchorMin = o.anchorMin; anchorMax = o.anchorMax; pivot = o.pivot; sizeDelta = o.sizeDelta;
+        }
+
+        /// <summary>Kept as the local x and y, so position-based and anchor-based code agree.</summary>
+        public Vector2 anchoredPosition
+        {
+            get { return new Vector2(localPosition.x, localPosition.y); }
+            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+        }
+
+        public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
+
+        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
+
+        public Vector2 offsetMin
+        {
+            get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); }
+            set
+            {
+                Vector2 offsetChange = value - offsetMin;
+                sizeDelta -= offsetChange;
+                anchoredPosition += Vector2.Scale(offsetChange, Vector2.one - pivot);
+            }
+        }
+
+        public Vector2 offsetMax
+        {
+            get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
+            set
+            {
+                Vector2 offsetChange = value - offsetMax;
+                sizeDelta += offsetChange;
+                anchoredPosition += Vector2.Scale(offsetChange, pivot);
+            }
+        }
+
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            Vector2 s = sizeDelta;
+            if (axis == Axis.Horizontal) s.x = size; else s.y = size;
+            sizeDelta = s;
+        }
+
+        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
+        {
+            SetSizeWithCurrentAnchors(edge == Edge.Left || edge == Edge.Right ? Axis.Horizontal : Axis.Vertical, size);
+        }
+
+        public void GetWorldCorners(Vector3[] corners)
+        {
+            Rect r = rect;
+            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0f));
+            corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0f));
+            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0f));
+            corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0f));
+        }
+
+        public void ForceUpdateRectTransforms() { }
+    }
+
+    public class UnityException : Exception
+    {
+        public UnityException(string message) : base(message) { }
+    }
+}

@@ -1,0 +1,40 @@
+using System.Collections;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    [Collection("Player")]
+    public class PlayerTests
+    {
+        class Probe : MonoBehaviour
+        {
+            public string log = "";
+            void Awake() => log += "A";
+            void OnEnable() => log += "E";
+            void Start() => log += "S";
+            void Update() => log += "U";
+            void OnDisable() => log += "D";
+            void OnDestroy() => log += "X";
+        }
+
+        [Fact]
+        public void MessagesRunInUnitysOrder()
+        {
+            Player.Reset();
+            var go = new GameObject("probe");
+            go.SetActive(false);
+            var probe = go.AddComponent<Probe>();
+            Assert.Equal("", probe.log);
+            go.SetActive(true);
+            Player.Frame(0.02f);
+            go.SetActive(false);
+            Object.Destroy(go);
+            Player.Frame(0.02f);
+            Assert.Equal("AESUDX", probe.log);
+            Assert.True(go == null);
+        }
+    }
+}
