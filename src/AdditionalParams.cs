@@ -1,5 +1,5 @@
 using UnityEngine;
-using static Sensor;
+using Sensor;
 
 public class AdditionalParams
 {

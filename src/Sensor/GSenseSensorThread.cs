@@ -487,8 +487,8 @@ namespace Sensor
 
         public int GetProgressPercent()
         {
-            UInt32 percent = 0;
-            GBT.GBTErrType err = RIPE.RIPEGetFirmwareUpgradeProgress(pGBTHandle, ref percent);
+            int percent = 0;
+            GBT.GBTErrType err = GBT.GBTGetFWUpgradeProgress(pGBTHandle, ref percent);
             if(err == GBT.GBTErrType.GBT_ERR_SUCCESS)
             {
                 return (int)percent;

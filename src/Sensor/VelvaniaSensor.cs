@@ -168,7 +168,7 @@ namespace Sensor
 
         public override void ToggleLevelAdjustment(bool isActive)
         {
-            RIPESendBoxCommand(pRipeHandle, isActive == true ? RIPEBoxCmdType.RIPE_CMD_ENABLE_LAU : RIPEBoxCmdType.RIPE_CMD_DISABLE_LAU);
+            RIPESendBoxCommand(pRipeHandle, isActive == true ? RIPEBoxCmdType.RIPE_CMD_ASSIST_ALIGNMENT_ON : RIPEBoxCmdType.RIPE_CMD_ASSIST_ALIGNMENT_OFF);
         }
 
         public override SpeedParams GetSpeedParams()
