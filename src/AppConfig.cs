@@ -9,6 +9,10 @@ public class AppConfig : MonoBehaviour
     {
         public int dateTime;
         public float touchDelay;
+        /// <summary>
+        /// Where ServerAPIMgr sends serials for the licence check.
+        /// </summary>
+        public string registrationURL;
     }
 
     public AppConfigJson appConfig;
@@ -20,5 +24,6 @@ public class AppConfig : MonoBehaviour
         // Throws if the file is missing; the lines are joined with no separator before parsing.
         var _json = string.Join("", File.ReadAllLines(Application.streamingAssetsPath + "/AppConfig.json"));
         appConfig = JsonUtility.FromJson<AppConfigJson>(_json);
+        ServerAPIMgr.URL = appConfig.registrationURL;
     }
 }

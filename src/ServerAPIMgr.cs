@@ -8,7 +8,7 @@ public static class ServerAPIMgr
     private const string LOGIN = "api_login.php";
     private const string REECHECK = "api_reecheck.php";
     private const string REGISTRATION = "api_registration.php";
-    private static string URL = "https://cart.registration.example/devAPI/";
+    internal static string URL = "https://cart.registration.example/devAPI/";
     private const string LOGIN_PREF = "login_pref";
     
     public enum RESULT_CODE

@@ -10,6 +10,46 @@ namespace Core.Logic
     [Serializable]
     public class ResultData
     {
+        /// <summary>
+        /// Slots of GetNumericResultSet, in its order.
+        /// </summary>
+        public enum standardResultName
+        {
+            Side,
+            HeroTotal,
+            HeroCarry,
+            ClubAverageTotal,
+            BallSpeed,
+            ClubSpeed,
+            LaunchAngle,
+            BackSpin,
+            SideSpin,
+            ClubAttackAngle,
+            TotalFloor,
+            Carry,
+            BallSpinImage,
+            TargetClub
+        }
+
+        /// <summary>
+        /// Columns of GetPracticeHistoryResultSet, in its order; Count is the number of columns.
+        /// </summary>
+        public enum PracticeHistoryCSVColName
+        {
+            BallSpeed,
+            ClubSpeed,
+            LaunchAngle,
+            BackSpin,
+            SideSpin,
+            HorizontalAngle,
+            Side,
+            MaxHeight,
+            Carry,
+            Run,
+            Total,
+            Count
+        }
+
         [SerializeField]
         private string _ID;
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using SQLite4Unity3d;
+using SQLite;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -295,13 +295,13 @@ namespace Core.UI {
         }
 
         /// <summary>
-        /// Club order is used as a range: up to Driver shows the driver icon, up to Spoon the wood
+        /// Club order is used as a range: up to DRIVER8 shows the driver icon, up to WOOD8 the wood
         /// icon, anything after that the iron and wedge icon.
         /// </summary>
         void UpdateClubImage() {
             string targetClubString = ((ResultTMPElement)resultElements[(int)ResultData.standardResultName.TargetClub]).value;
             CLUB_TYPE clubType = settingMgr.settingInfo.FindClubTypeWithName(targetClubString);
-            imgClub.GetComponent<Image>().sprite = clubType <= CLUB_TYPE.Driver ? driver : (clubType <= CLUB_TYPE.Spoon ? wood : ironAndWedge);
+            imgClub.GetComponent<Image>().sprite = clubType <= CLUB_TYPE.DRIVER8 ? driver : (clubType <= CLUB_TYPE.WOOD8 ? wood : ironAndWedge);
         }
 
         private void OnClubSelectionPressed() {
@@ -319,12 +319,12 @@ namespace Core.UI {
         }
 
         private void UpdateClubSelection(CLUB_TYPE type) {
-            // With Unknown the previous name stays, but the icon still changes through the club
+            // With UNDEFINED the previous name stays, but the icon still changes through the club
             // order comparison.
-            if (type != CLUB_TYPE.Unknown) {
+            if (type != CLUB_TYPE.UNDEFINED) {
                 txtClubName.text = settingMgr.settingInfo.GetClubNameWithType(type);
             }
-            imgClub.sprite = type <= CLUB_TYPE.Driver ? driver : (type <= CLUB_TYPE.Spoon ? wood : ironAndWedge);
+            imgClub.sprite = type <= CLUB_TYPE.DRIVER8 ? driver : (type <= CLUB_TYPE.WOOD8 ? wood : ironAndWedge);
         }
 
         /// <summary>

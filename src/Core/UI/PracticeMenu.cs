@@ -271,17 +271,17 @@ namespace Core.UI
 
         public void UpdateClubSelection(CLUB_TYPE type)
 		{
-            // NONE keeps the current club and label, but the icon below is still set from NONE's
+            // UNDEFINED keeps the current club and label, but the icon below is still set from UNDEFINED's
             // position in the enum.
-            if(type != CLUB_TYPE.NONE)
+            if(type != CLUB_TYPE.UNDEFINED)
             {
                 practiceLogic.clubType = type;
                 txtClubName.text = settingMgr.settingInfo.GetClubNameWithType(type);
             }
 
-            // This relies on enum order: values up to D3 count as drivers, up to W7 as woods, and
+            // This relies on enum order: values up to DRIVER8 count as drivers, up to WOOD8 as woods, and
             // everything after as irons and wedges.
-            btnClubSelection.GetComponent<UnityEngine.UI.Image>().sprite = type <= CLUB_TYPE.D3 ? driver : type <= CLUB_TYPE.W7 ? wood : ironAndWedge;
+            btnClubSelection.GetComponent<UnityEngine.UI.Image>().sprite = type <= CLUB_TYPE.DRIVER8 ? driver : type <= CLUB_TYPE.WOOD8 ? wood : ironAndWedge;
         }
 
         public void ShowSideMenu()

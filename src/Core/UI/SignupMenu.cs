@@ -186,15 +186,15 @@ namespace Core.UI
         private void SendDataToServer(string REE)
         {
             // Name parts are joined with a space. The two postal-code parts are joined with a
-            // hyphen and sent as ZipCode, so "123" and "4567" become "123-4567".
+            // hyphen and sent as yubin, so "123" and "4567" become "123-4567".
             var nameStr = txtName1.text + " " + txtName2.text;
             var furiganaStr = txtFurigana1.text + " " + txtFurigana2.text;
             var addressStr = txtYubin1.text + "-" + txtYubin2.text;
-            StartCoroutine(ServerAPIMgr.RequestPostData(REE: REE, Email: txtEmail.text,
-                NameKanji: nameStr, NameKana: furiganaStr, Tel: txtTel.text, ZipCode: addressStr,
-                Address1: txtAddress1.text, Address2: txtAddress2.text,
-                Comp: txtCompany.text, CompKana: txtCompFurigana.text,
-                Fax: txtFax.text, UserConsent: toggleUserConsent.isOn, ReeClass: "", MacAddress: ""));
+            StartCoroutine(ServerAPIMgr.RequestPostData(REE: REE, email: txtEmail.text,
+                name: nameStr, furigana: furiganaStr, tel: txtTel.text, yubin: addressStr,
+                address1: txtAddress1.text, address2: txtAddress2.text,
+                company: txtCompany.text, compFurigana: txtCompFurigana.text,
+                fax: txtFax.text, userConsent: toggleUserConsent.isOn));
         }
 
         /// <summary>

@@ -39,7 +39,7 @@ namespace Core.Logic.Challenge
 
         public int CurrentPlayerIdx() {
             switch (challengeData.shotOrder) {
-                case ChallengeData.SHOT_ORDER.PER_ROUND:
+                case ChallengeData.SHOT_ORDER.CONSECUTIVE:
                     // Integer division by shotsPerRound; with 3 shots per round, shotIdx 0-2 give
                     // player 0 and shotIdx 3-5 give player 1.
                     return (shotIdx - shotIdx % challengeData.shotsPerRound) / challengeData.shotsPerRound;
@@ -53,7 +53,7 @@ namespace Core.Logic.Challenge
 
         public int CurrentShotIdx() {
             switch (challengeData.shotOrder) {
-                case ChallengeData.SHOT_ORDER.PER_ROUND:
+                case ChallengeData.SHOT_ORDER.CONSECUTIVE:
                     return shotIdx % challengeData.shotsPerRound;
                 case ChallengeData.SHOT_ORDER.ALTERNATIVE:
                     // The shot number within the player's own series; with 2 players, shotIdx 4 is

@@ -33,7 +33,7 @@ namespace Core.UI.Element
             txtClubs.text = clubResultList.clubResults.Count.ToString();
             // Normal sessions show the "PRACTICE" label; other types use their enum name as the
             // translation key.
-            txtMode.text = clubResultList.sessionType == ClubSessionType.NORMAL ? LeanLocalization.GetTranslationText("PRACTICE") : LeanLocalization.GetTranslationText(clubResultList.sessionType.ToString());
+            txtMode.text = clubResultList.sessionType == SESSION_TYPE.PRACTICE ? LeanLocalization.GetTranslationText("PRACTICE") : LeanLocalization.GetTranslationText(clubResultList.sessionType.ToString());
         }
 
     }
