@@ -8,6 +8,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -21,6 +22,7 @@ namespace UnityEngine
         static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         static readonly Dictionary<(Type, string), MethodInfo> messageCache = new Dictionary<(Type, string), MethodInfo>();
         static float fixedAccumulator;
+        static readonly MainThreadContext mainThreadContext = new MainThreadContext();
 
         /// <summary>Every exception thrown by a Unity message or coroutine, in order; tests read it.</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
@@ -49,6 +51,7 @@ namespace UnityEngine
             destroyQueue.Clear();
             invokes.Clear();
             Exceptions.Clear();
+            mainThreadContext.Clear();
             fixedAccumulator = 0f;
             QuitRequested = false;
             Time.ResetClock();
@@ -59,6 +62,7 @@ namespace UnityEngine
 
         public static void Frame(float dt)
         {
+            InstallContext();
             SceneManagement.SceneManager.ProcessPendingLoad();
 
             Time.Advance(dt);
@@ -78,6 +82,7 @@ namespace UnityEngine
 
             foreach (var b in LiveBehaviours()) Send(b, "Update");
             RunInvokes();
+            mainThreadContext.Run();
             ResumeCoroutines(Phase.Update);
             foreach (var b in LiveBehaviours()) Send(b, "LateUpdate");
             ResumeCoroutines(Phase.EndOfFrame);
@@ -109,6 +114,47 @@ namespace UnityEngine
                 foreach (var c in go.components.ToList())
                     if (c is MonoBehaviour mb && !mb.isDestroyed) Send(mb, "OnApplicationQuit");
             QuitRequested = true;
+        }
+
+        /// <summary>
+        /// Makes the calling thread the main thread: task continuations posted to it (await, a
+        /// promise's OnCompleted) run there during the next frame's update, as Unity's do.
+        /// </summary>
+        public static void InstallContext()
+        {
+            if (SynchronizationContext.Current != mainThreadContext) SynchronizationContext.SetSynchronizationContext(mainThreadContext);
+        }
+
+        sealed class MainThreadContext : SynchronizationContext
+        {
+            readonly Queue<(SendOrPostCallback callback, object state)> posted = new Queue<(SendOrPostCallback, object)>();
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                lock (posted) posted.Enqueue((d, state));
+            }
+
+            public override void Send(SendOrPostCallback d, object state) => d(state);
+
+            public void Clear()
+            {
+                lock (posted) posted.Clear();
+            }
+
+            public void Run()
+            {
+                while (true)
+                {
+                    (SendOrPostCallback callback, object state) item;
+                    lock (posted)
+                    {
+                        if (posted.Count == 0) return;
+                        item = posted.Dequeue();
+                    }
+                    try { item.callback(item.state); }
+                    catch (Exception e) { Report(e); }
+                }
+            }
         }
 
         static List<Behaviour> LiveBehaviours()

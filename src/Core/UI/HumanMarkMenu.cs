@@ -181,18 +181,17 @@ namespace Core.UI
 
         public void OnDistanceUnitToggle(bool isOn)
         {
-            // True maps to yard here, although SetupUI sets the switch on for meter.
-            settingMgr.settingInfo.distanceUnit = isOn ? Distance.UNIT.YARD : Distance.UNIT.METER;
+            settingMgr.settingInfo.distanceUnit = isOn ? Distance.UNIT.METER : Distance.UNIT.YARD;
         }
 
         public void OnSpeedUnitToggle(bool isOn)
 		{
-			settingMgr.settingInfo.speedUnit = isOn ? Speed.UNIT.MPH : Speed.UNIT.KM;
+			settingMgr.settingInfo.speedUnit = isOn ? Speed.UNIT.MPH : Speed.UNIT.KMH;
 		}
 
         public void OnAutoConnectionModeToggle(bool isOn)
         {
-            settingMgr.settingInfo.isAutoConnect = isOn;
+            settingMgr.settingInfo.isAutoConnect = !isOn;
 		}
 
 		public void OnBtnAboutPressed()
