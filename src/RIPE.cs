@@ -573,7 +573,6 @@ public class RIPE
         /*! \var public IntPtr nextNode;
          *  \brief Next node entity address
          */
-        [MarshalAs(UnmanagedType.LPStruct)]
         public System.IntPtr nextNode;
 
         /*! \var public uint nodeID;
@@ -584,7 +583,6 @@ public class RIPE
         /*! \var public IntPtr data;
          *  \brief can be casted to RIPEBoxInfo.
          */
-        [MarshalAs(UnmanagedType.LPStr)]
         public System.IntPtr data;
     };
 
@@ -873,7 +871,7 @@ public class RIPE
     [DllImport(library, CallingConvention = callingConvention, CharSet = charset, EntryPoint="RIPEGetDiscoveredBoxList")]
     public static extern RIPEErrType RIPEGetDiscoveredBoxList(
         [In] System.IntPtr ripeHnd,
-        [MarshalAs(UnmanagedType.LPStruct)] out System.IntPtr boxHeadNode
+        out System.IntPtr boxHeadNode
         );
 
     /*! @fn RIPEGetNetworkScanList(System.IntPtr handle, out System.IntPtr networkHeadNode)
@@ -885,7 +883,7 @@ public class RIPE
     [DllImport(library, CallingConvention = callingConvention, CharSet = charset, EntryPoint = "RIPEGetNetworkScanList")]
     public static extern RIPEErrType RIPEGetNetworkScanList(
         [In] System.IntPtr ripeHnd,
-        [MarshalAs(UnmanagedType.LPStruct)] out System.IntPtr networkHeadNode
+        out System.IntPtr networkHeadNode
         );
 
     /*! @fn RIPEBoxConnect(System.IntPtr handle, UInt32 boxNodeID)
@@ -975,7 +973,7 @@ public class RIPE
     * @return error type        see RIPE_Errtype
     */
     [DllImport(library, CallingConvention = callingConvention, CharSet = charset, EntryPoint="RIPEGetBoxStaticData")]
-    public static extern RIPEErrType RIPEGetBoxStaticData([In] System.IntPtr ripeHnd, [Out,MarshalAs(UnmanagedType.LPStruct)]System.IntPtr boxStaticParams);
+    public static extern RIPEErrType RIPEGetBoxStaticData([In] System.IntPtr ripeHnd, [Out]System.IntPtr boxStaticParams);
 
 
     /*! @fn RIPEGetBoxStatusData(handle, boxParams)
@@ -985,7 +983,7 @@ public class RIPE
      * @return error type        see RIPE_Errtype
      */
     [DllImport(library, CallingConvention = callingConvention, CharSet = charset, EntryPoint="RIPEGetBoxStatusData")]
-    public static extern RIPEErrType RIPEGetBoxStatusData([In]System.IntPtr ripeHnd, [Out, MarshalAs(UnmanagedType.LPStruct)]System.IntPtr boxParams);
+    public static extern RIPEErrType RIPEGetBoxStatusData([In]System.IntPtr ripeHnd, [Out]System.IntPtr boxParams);
 
 
     /*! @fn RIPEGetSpeedReadyData(handle, speedParams)
@@ -997,7 +995,7 @@ public class RIPE
      * @return error type         see RIPE_Errtype
      */
     [DllImport(library, CallingConvention = callingConvention, CharSet = charset, EntryPoint="RIPEGetSpeedReadyData")]
-    public static extern RIPEErrType RIPEGetSpeedReadyData([In]System.IntPtr ripeHnd, [Out, MarshalAs(UnmanagedType.LPStruct)]System.IntPtr speedParams);
+    public static extern RIPEErrType RIPEGetSpeedReadyData([In]System.IntPtr ripeHnd, [Out]System.IntPtr speedParams);
 
     /*! @fn RIPEGetSpinReadyData(handle, spinParams)
     * @brief RIPEGetSpinReadyData
@@ -1008,7 +1006,7 @@ public class RIPE
     * @return error type         see RIPE_Errtype
     */
     [DllImport(library, CallingConvention = callingConvention, CharSet = charset, EntryPoint="RIPEGetSpinReadyData")]
-    public static extern RIPEErrType RIPEGetSpinReadyData([In]System.IntPtr ripeHnd, [Out, MarshalAs(UnmanagedType.LPStruct)]System.IntPtr spinParams);
+    public static extern RIPEErrType RIPEGetSpinReadyData([In]System.IntPtr ripeHnd, [Out]System.IntPtr spinParams);
 
     /*! @fn RIPEGetFlightDataSpeedOnly(handle, flight_data)
      * @brief RIPEGetFlightDataSpeedOnly
@@ -1031,7 +1029,7 @@ public class RIPE
      * @return error type        see RIPE_Errtype
      */
     [DllImport(library, CallingConvention = callingConvention, CharSet = charset, EntryPoint="RIPEGetFlightDataSpeedAndSpin")]
-    public static extern RIPEErrType RIPEGetFlightDataSpeedAndSpin([In] System.IntPtr ripeHnd, [Out, MarshalAs(UnmanagedType.LPStruct)] System.IntPtr _flight_data);
+    public static extern RIPEErrType RIPEGetFlightDataSpeedAndSpin([In] System.IntPtr ripeHnd, [Out] System.IntPtr _flight_data);
 
     /*! @fn RIPEGetExtendedFlightDataAtIndex(handle, index, carry, side, maxHeight, flightDuration, speedAtIndex, spinAtIndex)
         * @brief RIPEGetExtendedFlightDataAtIndex

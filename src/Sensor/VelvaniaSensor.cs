@@ -61,6 +61,8 @@ namespace Sensor
 
         private static VelvaniaSensor._HANDLE_OF_EVENT handleOfEvent;
 
+        private static fnCallBack sdkCallback;
+
         private IntPtr pRipeHandle;
 
         private Coroutine _pscCountdownCoroutine;
@@ -79,7 +81,10 @@ namespace Sensor
             RIPEInitType ripeInitParam = new RIPEInitType();
             ripeInitParam.handle = pHandleOfEvent;
             ripeInitParam.operationMode = RIPEOperationModeType.RIPE_MODE_DEFAULT;
-            ripeInitParam.callback = new fnCallBack(SDKCallback);
+            // Kept in a static field: native code calls it for as long as the SDK runs, so the
+            // garbage collector must not take it.
+            sdkCallback = new fnCallBack(SDKCallback);
+            ripeInitParam.callback = sdkCallback;
             // Flight data is requested here. HandlingSpinUpdate reads it after each spin result.
             ripeInitParam.generateFlightData = 1;
 
