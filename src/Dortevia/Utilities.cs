@@ -31,6 +31,23 @@ namespace Dortevia
         }
 
         /// <summary>
+        /// The component on the nearest ancestor that has one, the transform itself included, or
+        /// null.
+        /// </summary>
+        public static T FindParentByComponent<T>(this Transform child) where T : Component
+        {
+            for (Transform t = child; t != null; t = t.parent)
+            {
+                T component = t.GetComponent<T>();
+                if (component != null)
+                {
+                    return component;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
         /// The first direct child carrying the tag, or null.
         /// </summary>
         public static Transform FindChildByTag(this Transform parent, string tag)

@@ -76,18 +76,30 @@ namespace UnityEngine.UI.Extensions
             Close();
         }
 
-        /// <summary>Slides the panel in from its side (left or right) to its resting place.</summary>
-        protected void DoAnimSlideIn(RectTransform tf, bool isInLeft)
+        /// <summary>
+        /// Slides the panel in from its side (left or right) to its resting place; with showBg the
+        /// menu's own background image fades in too.
+        /// </summary>
+        protected void DoAnimSlideIn(RectTransform tf, bool isInLeft = false, bool showBg = false)
         {
             float width = tf.rect.width;
             tf.anchoredPosition = new Vector2(isInLeft ? -width : width, tf.anchoredPosition.y);
             tf.DOAnchorPosX(0f, SLIDE_TIME);
+            Image bg = GetComponent<Image>();
+            if (showBg && bg != null)
+            {
+                float alpha = bg.color.a;
+                bg.color = new Color(bg.color.r, bg.color.g, bg.color.b, 0f);
+                bg.DOFade(alpha, SLIDE_TIME);
+            }
         }
 
-        /// <summary>Slides the panel out to its side, then closes the menu.</summary>
-        protected void DoAnimSlideOut(RectTransform tf, bool isInLeft)
+        /// <summary>Slides the panel out to its side (the background fading with hideBg), then closes the menu.</summary>
+        protected void DoAnimSlideOut(RectTransform tf, bool isInLeft = false, bool hideBg = false)
         {
             float width = tf.rect.width;
+            Image bg = GetComponent<Image>();
+            if (hideBg && bg != null) bg.DOFade(0f, SLIDE_TIME);
             tf.DOAnchorPosX(isInLeft ? -width : width, SLIDE_TIME).OnComplete(() => Close());
         }
     }

@@ -1,5 +1,5 @@
 // Stand-in for the engine's services: Debug (standard output, one line each), PlayerPrefs (a JSON file
-// under Application.persistentDataPath), Application (paths, Quit), Screen, SleepTimeout and Resources.
+// under Application.persistentDataPath), Application (paths, Quit), Screen, Display, SleepTimeout and Resources.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -167,6 +167,18 @@ namespace UnityEngine
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
         public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; }
+    }
+
+    /// <summary>The one display of this host, the size of the screen.</summary>
+    public class Display
+    {
+        public static Display main { get; } = new Display();
+        public static Display[] displays { get; } = { main };
+        public int systemWidth => Screen.width;
+        public int systemHeight => Screen.height;
+        public int renderingWidth => Screen.width;
+        public int renderingHeight => Screen.height;
+        public void Activate() { }
     }
 
     /// <summary>No asset is bundled: each load gives a blank asset of the asked type, named after its path.</summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Extensions;
 using TMPro;
 using Sensor;
 using UnityEngine.UI;
@@ -8,9 +7,7 @@ using Lean.Localization;
 using Core.Logic;
 using Core.Logic.Managers;
 using Core.Logic.Challenge;
-using Core.Logic.Ball;
 using UnityEngine.UI.Extensions;
-using Ookii.Dialogs;
 using System;
 
 namespace Core.UI
@@ -418,7 +415,7 @@ namespace Core.UI
         public void ShowInfoBoard(float value, bool isDistance)
         {
             goDistanceInfoBoard.transform.GetChild(3).GetComponent<LeanLocalizedTextMeshProUGUI>().enabled = true;
-            if (settingMgr.settingInfo.distanceUnit == LengthUnit.METER)
+            if (settingMgr.settingInfo.distanceUnit == Distance.UNIT.METER)
             {
                 // Dividing by METER_2_YARD turns yards into meters before rounding for display.
                 value /= (float)Distance.METER_2_YARD;

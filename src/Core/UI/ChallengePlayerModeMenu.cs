@@ -467,8 +467,8 @@ namespace Core.UI
 
         public void OnShotOrderChanged(SwitchButton switchButton)
         {
-            challengeData.shotOrder = switchButton.isOn ? ChallengeData.SHOT_ORDER.CLOSEST_TO_FARTHEST
-                : ChallengeData.SHOT_ORDER.FARTHEST_TO_CLOSEST;
+            challengeData.shotOrder = switchButton.isOn ? ChallengeData.SHOT_ORDER.ALTERNATIVE
+                : ChallengeData.SHOT_ORDER.CONSECUTIVE;
         }
 
         public void OnStartGamePressed()

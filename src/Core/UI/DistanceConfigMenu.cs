@@ -5,8 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 using Core.Logic.Managers;
-using Ookii.Dialogs;
-using System.Windows.Forms;
 using Lean.Localization;
 
 namespace Core.UI

@@ -4,14 +4,12 @@ using Core.Logic.Managers;
 using Core.Logic.Practice;
 using DG.Tweening;
 using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 using Core.UI.Element;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 using Sensor;
 using TMPro;
-using DG.Tweening.Plugins.Core.PathCore;
 using System.Linq;
 
 namespace Core.UI {

@@ -2,6 +2,7 @@ using UnityEngine.UI.Extensions;
 using TMPro;
 using UnityEngine;
 using Core.Logic.Practice;
+using Core.Logic;
 using System.IO;
 using System;
 using SFB;

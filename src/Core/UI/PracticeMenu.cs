@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Core.Logic;
 using Core.Logic.Challenge;
-using Core.Logic.Date;
 using Core.Logic.Managers;
 using Core.Logic.Practice;
 using Core.UI.Element;

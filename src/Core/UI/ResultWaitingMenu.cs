@@ -1,5 +1,4 @@
 using Core.Logic.Challenge;
-using Ookii.Dialogs;
 using Core.Logic.Practice;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using Core.Effect;
 using Core.Logic.Input;
 using Core.Logic.Managers;
 using Core.UI;
@@ -10,12 +9,9 @@ using UnityEngine.Events;
 using Sensor;
 using UnityEngine.UI;
 using System;
-using Core.Setting;
 using Cinemachine;
 using DG.Tweening;
-using Core.Mgr;
 
-using Core.Local.TextManager;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 using Debug = UnityEngine.Debug;
