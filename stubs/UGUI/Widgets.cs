@@ -244,6 +244,7 @@ namespace UnityEngine.UI
         [SerializeField] string m_Text = "";
         [SerializeField] ContentType m_ContentType;
         [SerializeField] Graphic m_Placeholder;
+        [SerializeField] Text m_TextComponent;
         [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
         public OnChangeEvent onValueChanged
@@ -261,6 +262,7 @@ namespace UnityEngine.UI
                 value = value ?? "";
                 if (m_Text == value) return;
                 m_Text = value;
+                if (m_TextComponent != null) m_TextComponent.text = value;
                 m_OnValueChanged.Invoke(m_Text);
             }
         }
@@ -269,6 +271,13 @@ namespace UnityEngine.UI
         {
             get { return m_ContentType; }
             set { m_ContentType = value; }
+        }
+
+        /// <summary>The text that shows what is typed (set by the scene).</summary>
+        public Text textComponent
+        {
+            get { return m_TextComponent; }
+            set { m_TextComponent = value; }
         }
 
         /// <summary>The graphic shown while the field is empty (set by the scene).</summary>

@@ -1,0 +1,10 @@
+namespace Host
+{
+    public static class PracticeScene
+    {
+        public static void Build()
+        {
+            Scenes.EnsurePregameManagers();
+        }
+    }
+}
