@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Tests
 {
