@@ -1,7 +1,7 @@
-using System.Collections;
+using Core.UI;
 using UnityEngine;
+using UnityEngine.UI.Extensions;
 using Xunit;
-
 
 namespace Tests
 {
@@ -34,6 +34,24 @@ namespace Tests
             Player.Frame(0.02f);
             Assert.Equal("AESUDX", probe.log);
             Assert.True(go == null);
+        }
+
+        [Fact]
+        public void MenusOpenOnTheStackAndCloseInStackOrder()
+        {
+            Game.Start("LOGIN");
+            Game.Do("TermsOfServiceMenu.OnButtonActivePressed");
+            Game.Do("LoginSignupMenu.OnBtnLoginPressed");
+            Assert.Equal(new[] { "TermsOfServiceMenu", "LoginSignupMenu", "LoginMenu" }, Game.Menus());
+
+            // Only the menu on top can be closed.
+            Menu<LoginSignupMenu>.Close();
+            Assert.Equal(3, Game.Menus().Count);
+            Menu<LoginMenu>.Close();
+            Menu<LoginSignupMenu>.Close();
+            Game.Frames(0.1f);
+            Assert.Equal(new[] { "TermsOfServiceMenu" }, Game.Menus());
+            Assert.Null(Menu<LoginMenu>.Instance);
         }
     }
 }

@@ -72,18 +72,18 @@ namespace Sensor
         public event OnSensorEvent onSensorEvent;
 
         /// <summary>
-        /// This queue has no lock, so it should only be filled from Unity's main thread, as the
-        /// coroutines in the simulated monitor do.
+        /// Filled from Unity's main thread and from the SDK's callback thread, so it is a
+        /// thread-safe queue.
         /// </summary>
-        protected Queue<SensorEventType> eventQueue = new Queue<SensorEventType>();
+        protected System.Collections.Concurrent.ConcurrentQueue<SensorEventType> eventQueue = new System.Collections.Concurrent.ConcurrentQueue<SensorEventType>();
 
         protected virtual void FixedUpdate()
         {
             // Only one event is sent per fixed step, so a burst of queued events is spread over
             // several steps.
-            if (eventQueue.Count > 0)
+            SensorEventType e;
+            if (eventQueue.TryDequeue(out e))
             {
-                SensorEventType e = eventQueue.Dequeue();
                 this.onSensorEvent?.Invoke(this, e);
             }
         }
