@@ -73,8 +73,9 @@ namespace Host
         /// <summary>
         /// Calls the method with the arguments it takes. Words past those act on widgets first, as the
         /// user did before pressing: "name" clicks it (a toggle is pressed on, a button or switch
-        /// clicked), "name=text" types into an input field or moves a slider; "name#2" is the second
-        /// object of that name. When the type has no such method, "Type.name" clicks its widget.
+        /// clicked), "name=text" types into an input field, moves a slider or picks a dropdown option;
+        /// "name#2" is the second object of that name. When the type has no such method, "Type.name"
+        /// clicks its widget.
         /// </summary>
         public static void Call(string target, List<string> args)
         {
@@ -125,7 +126,7 @@ namespace Host
             return live ? live : null;
         }
 
-        /// <summary>"name" clicks a widget, "name=text" types into it or moves it.</summary>
+        /// <summary>"name" clicks a widget; "name=text" types into it, moves it or picks that option.</summary>
         static GameObject Act(Component target, string word)
         {
             int eq = word.IndexOf('=');
@@ -139,14 +140,19 @@ namespace Host
             if (go.GetComponent<InputField>() is InputField field) field.text = text;
             else if (go.GetComponent<TMPro.TMP_InputField>() is TMPro.TMP_InputField tmpField) tmpField.text = text;
             else if (go.GetComponent<Slider>() is Slider slider) slider.value = float.Parse(text, CultureInfo.InvariantCulture);
+            else if (go.GetComponent<TMPro.TMP_Dropdown>() is TMPro.TMP_Dropdown dropdown) dropdown.value = dropdown.options.FindIndex(o => o.text == text);
             else throw new ArgumentException(go.name + " takes no typed value");
             return go;
         }
 
-        /// <summary>A toggle is pressed on; a button (switches carry one) is clicked if it is interactable.</summary>
+        /// <summary>
+        /// A toggle is pressed on; a button (switches carry one) is clicked if it is interactable. A
+        /// placeholder would answer the toggle lookup with a new blank toggle, so only one it
+        /// already carries counts.
+        /// </summary>
         static void Click(GameObject go)
         {
-            if (go.GetComponent<Toggle>() is Toggle toggle) toggle.isOn = true;
+            if (go.GetComponents<Toggle>().FirstOrDefault() is Toggle toggle) toggle.isOn = true;
             else if (go.GetComponent<Button>() is Button button && button.interactable) button.onClick.Invoke();
         }
 

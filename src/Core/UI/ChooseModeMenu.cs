@@ -140,6 +140,8 @@ namespace Core.UI
             animator.Play("connect", 0, playAnim ? 0:1);
 
             mainButton.interactable = true;
+            // The end of the "connect" animation shows the mode's text and the level button.
+            SetGamesButtonActive();
         }
 
         public void SetGamesButtonActive()

@@ -137,6 +137,15 @@ namespace Core.Logic.Managers
         /// </summary>
         public List<ClubResult> GetClubResults(int sessionId)
         {
+            return LoadClubResults(sessionId, true);
+        }
+
+        /// <summary>
+        /// Only the club results handed out by GetClubResults are kept for DeleteResultData, so a
+        /// page of sessions read meanwhile does not take the place of those being edited.
+        /// </summary>
+        List<ClubResult> LoadClubResults(int sessionId, bool keep)
+        {
             var result = new List<ClubResult>();
             foreach (var clubRow in db.Table<SQLClubResult>().Where(x => x.sessionID == sessionId).OrderBy(x => x.id).ToList())
             {
@@ -148,7 +157,7 @@ namespace Core.Logic.Managers
                     clubResult.AddResultData(resultData);
                     ids[resultData] = shotRow.id;
                 }
-                loadedClubs[clubRow.id] = new KeyValuePair<ClubResult, Dictionary<ResultData, int>>(clubResult, ids);
+                if (keep) loadedClubs[clubRow.id] = new KeyValuePair<ClubResult, Dictionary<ResultData, int>>(clubResult, ids);
                 result.Add(clubResult);
             }
             return result;
@@ -172,7 +181,7 @@ namespace Core.Logic.Managers
             foreach (var row in rows)
             {
                 ClubResultList clubResultList = row.GetClubResultList();
-                List<ClubResult> clubResults = GetClubResults(row.id);
+                List<ClubResult> clubResults = LoadClubResults(row.id, false);
                 foreach (var clubResult in clubResults)
                 {
                     clubResult.parent = clubResultList;
