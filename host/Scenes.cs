@@ -57,7 +57,15 @@ namespace Host
             string registrationURL = managers.GetComponent<AppConfig>().appConfig.registrationURL;
             if (server == null && !options.NoServer && new Uri(registrationURL).IsLoopback)
             {
-                server = RegistrationServer.Start(registrationURL);
+                try
+                {
+                    server = RegistrationServer.Start(registrationURL);
+                }
+                catch (System.Net.HttpListenerException e)
+                {
+                    // Another program holds the port: the licence check then finds no server.
+                    Debug.LogWarning("Registration server stand-in not started: " + e.Message);
+                }
             }
         }
 

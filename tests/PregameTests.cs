@@ -55,6 +55,7 @@ namespace Tests
             Assert.Equal("[button]", Game.Line("mainButton"));
             Assert.Equal("[button]", Game.Line("levelButton"));
             Assert.Equal("[button]", Game.Line("btnPRACTICE"));
+            Assert.Equal("Direct mode", Game.Line("ChooseModeMenu/txtStatus"));
             Assert.Equal("TEST GSENSE1", ServiceLocator.Get<SensorMgr>().currentBoxInfo.name);
         }
 
@@ -154,7 +155,7 @@ namespace Tests
             Assert.Equal("Practice", Game.Line("btnPRACTICE/label"));
             Game.Do("LanguageBarElement.OnJapToggle", "Japanese");
             Assert.Equal("練習", Game.Line("btnPRACTICE/label"));
-            Assert.Equal("センサーを検索中...", Game.Line("ChooseModeMenu/txtStatus"));
+            Assert.Equal("ダイレクトモード", Game.Line("ChooseModeMenu/txtStatus"));
             Assert.Equal("左打ち", Game.Line("TMPLeft"));
             Assert.Equal("[toggle off]", Game.Line("LanguageBar/English"));
             Game.Do("LanguageBarElement.OnEngToggle", "English");
@@ -162,26 +163,16 @@ namespace Tests
         }
 
         [Fact]
-        public void NetworkSetupSwitchesToDirectThenToTheScannedRouter()
+        public void NetworkSetupSwitchesToTheScannedRouterThenBackToDirect()
         {
             StartConnected();
             Game.Do("ChooseModeMenu.OnSensorButtonPressed");
             Game.Frames(0.1f);
-            Game.Do("NetworkConfigMenu.DirectModePressed");
-            Assert.Equal("[button]", Game.Line("step3/btnDirectConnectEnable"));
-            Game.Do("NetworkConfigMenu.ConnectDirectModePressed");
-            Game.Frames(1.2f);
-            Assert.Equal(new[] { "ChooseModeMenu" }, Game.Menus());
-            Assert.Equal("[animator finding]", Game.Line("ChooseModeMenu/animator"));
-            Game.Frames(1.2f);
-            Game.Do("BoxConnectionList.OnBoxSelected", "0");
-            Game.Frames(0.5f);
-            Assert.Equal("Direct mode", Game.Line("ChooseModeMenu/txtStatus"));
-            Assert.Equal("[image RGBA(0.200, 0.800, 0.300, 1.000)]", Game.Line("imgStatus1"));
-
-            Game.Do("ChooseModeMenu.OnSensorButtonPressed");
-            Game.Frames(0.1f);
             Assert.Equal("Direct mode", Game.Line("NetworkConfigMenu/txtStatus"));
+            Game.Do("NetworkConfigMenu.DirectModePressed");
+            Assert.Null(Game.Line("step3/btnDirectConnectEnable"));
+            Game.Do("NetworkConfigMenu.BackStepBtnPressed");
+
             Game.Do("NetworkConfigMenu.RouterModePressed");
             Game.Do("NetworkConfigMenu.NetworkWizardPressed");
             Game.Do("NetworkConfigMenu.ScanNetworkPressed");
@@ -198,6 +189,20 @@ namespace Tests
             Game.Do("BoxConnectionList.OnBoxSelected", "0");
             Game.Frames(0.5f);
             Assert.Equal("Network mode", Game.Line("ChooseModeMenu/txtStatus"));
+
+            Game.Do("ChooseModeMenu.OnSensorButtonPressed");
+            Game.Frames(0.1f);
+            Game.Do("NetworkConfigMenu.DirectModePressed");
+            Assert.Equal("[button]", Game.Line("step3/btnDirectConnectEnable"));
+            Game.Do("NetworkConfigMenu.ConnectDirectModePressed");
+            Game.Frames(1.2f);
+            Assert.Equal(new[] { "ChooseModeMenu" }, Game.Menus());
+            Assert.Equal("[animator finding]", Game.Line("ChooseModeMenu/animator"));
+            Game.Frames(1.2f);
+            Game.Do("BoxConnectionList.OnBoxSelected", "0");
+            Game.Frames(0.5f);
+            Assert.Equal("Direct mode", Game.Line("ChooseModeMenu/txtStatus"));
+            Assert.Equal("[image RGBA(0.200, 0.800, 0.300, 1.000)]", Game.Line("imgStatus1"));
         }
 
         [Fact]

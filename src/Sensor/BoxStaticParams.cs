@@ -13,7 +13,8 @@ namespace Sensor
         public int boxChannelNum;
 
         /// <summary>
-        /// Blank parameters of a box not yet read: empty texts, version 0.0, unknown connection.
+        /// Blank parameters of a box not yet read: empty texts, version 0.0, and direct mode, the
+        /// mode a box starts in.
         /// </summary>
         public static BoxStaticParams New()
         {
@@ -22,7 +23,7 @@ namespace Sensor
                 boxFWVersionInfo = new BoxVersion(0, 0),
                 boxSerialNumber = "",
                 boxSSID = "",
-                boxConnectionType = BoxConnectionType.CONNECTION_UNKNOWN,
+                boxConnectionType = BoxConnectionType.CONNECTION_DIRECT_MODE,
                 boxChannelNum = 0
             };
         }
