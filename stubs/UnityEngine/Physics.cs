@@ -2,6 +2,7 @@
 // and Unity's linear drag; a sphere collider meets the scene's ground (any non-sphere collider, its top
 // face at the collider's world height): it is held on it, bounces by the combined bounciness of the two
 // materials, and the components of both objects get OnCollisionEnter/OnCollisionExit by name. Nothing else.
+// Bodies and colliders keep their settings in serialized fields, so a copied ball keeps its size and mass.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,12 +20,17 @@ namespace UnityEngine
     {
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
-        public float mass { get; set; } = 1f;
-        public float drag { get; set; }
+        [SerializeField] float m_Mass = 1f;
+        [SerializeField] float m_Drag;
+        [SerializeField] bool m_IsKinematic;
+        [SerializeField] bool m_UseGravity = true;
+
+        public float mass { get => m_Mass; set => m_Mass = value; }
+        public float drag { get => m_Drag; set => m_Drag = value; }
         public float angularDrag { get; set; } = 0.05f;
         public float maxAngularVelocity { get; set; } = 7f;
-        public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
+        public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
+        public bool useGravity { get => m_UseGravity; set => m_UseGravity = value; }
         public bool detectCollisions { get; set; } = true;
         public RigidbodyInterpolation interpolation { get; set; }
         public CollisionDetectionMode collisionDetectionMode { get; set; }
@@ -53,22 +59,31 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
-        public PhysicMaterial material { get; set; }
+        [SerializeField] bool m_IsTrigger;
+        [SerializeField] PhysicMaterial m_Material;
+
+        public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
+        public PhysicMaterial material { get => m_Material; set => m_Material = value; }
         public PhysicMaterial sharedMaterial { get => material; set => material = value; }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
     }
 
     public class SphereCollider : Collider
     {
-        public float radius { get; set; } = 0.5f;
-        public Vector3 center { get; set; }
+        [SerializeField] float m_Radius = 0.5f;
+        [SerializeField] Vector3 m_Center;
+
+        public float radius { get => m_Radius; set => m_Radius = value; }
+        public Vector3 center { get => m_Center; set => m_Center = value; }
     }
 
     public class BoxCollider : Collider
     {
-        public Vector3 size { get; set; } = Vector3.one;
-        public Vector3 center { get; set; }
+        [SerializeField] Vector3 m_Size = Vector3.one;
+        [SerializeField] Vector3 m_Center;
+
+        public Vector3 size { get => m_Size; set => m_Size = value; }
+        public Vector3 center { get => m_Center; set => m_Center = value; }
     }
 
     public class MeshCollider : Collider
