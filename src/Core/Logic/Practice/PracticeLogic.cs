@@ -273,7 +273,9 @@ namespace Core.Logic.Practice
             tempResultData.lineRenderer = Menu.GetNewLineRenderer();
             tempResultData.lineRenderer.Points = new Vector2[0];
 
-            Color clubColor = clubColorData.clubColors[(int)clubType];
+            // A replayed shot keeps the colour of the club it was filed under.
+            CLUB_TYPE shotClub = tempResultData.parent != null ? tempResultData.parent.club_type : clubType;
+            Color clubColor = clubColorData.clubColors[(int)shotClub];
             tempResultData.lineRenderer.color = clubColor;
             ballBehavior.SetTrajectoryColor(clubColor);
 
