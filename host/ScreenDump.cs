@@ -58,6 +58,7 @@ namespace Host
                 case SwitchButton s: return s.isOn ? "[switch on]" : "[switch off]";
                 case Slider s: return "[slider " + s.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + "]";
                 case Image i: return i.color != Color.white ? "[image " + i.color + "]" : null;
+                case UILineRenderer l: return l.Points.Length > 0 ? "[line " + l.Points.Length + " points to " + l.Points[l.Points.Length - 1] + "]" : null;
                 case Animator a: return a.currentState != null ? "[animator " + a.currentState + "]" : null;
                 default: return null;
             }
