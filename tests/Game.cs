@@ -36,10 +36,10 @@ namespace Tests
         }
 
         /// <summary>Starts again in the same data folder, as a second start of the program.</summary>
-        public static void Restart(string scene)
+        public static void Restart(string scene, bool noServer = false)
         {
             Player.Reset();
-            Scenes.Register(new Options { Scene = scene });
+            Scenes.Register(new Options { Scene = scene, NoServer = noServer });
             Player.InstallContext();
             SceneManager.LoadNow(scene);
             Frames(0.1f);
