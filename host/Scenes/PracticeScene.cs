@@ -118,9 +118,6 @@ namespace Host
             Kit.Set(ball, "trajectoryWidthCurveMin", 0.2f);
             Kit.Set(ball, "trajectoryWidthCurveMax", 1f);
             Kit.Set(ball, "trajectoryMaxHeight", 30f);
-            Kit.Set(ball, "trajectoryMaxReach", 250f);
-            Kit.Set(ball, "heightWeight", 0.5f);
-            Kit.Set(ball, "widthWeight", 0.5f);
             ball.gameObject.SetActive(true);
             Kit.Set(logic, "ballBehavior", ball);
         }
