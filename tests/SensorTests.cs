@@ -85,6 +85,38 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// With no recorded shot in the folder only the trigger is reported; with no folder the
+        /// push throws after reporting it.
+        /// </summary>
+        [Fact]
+        public void AnEmptyOrMissingTestDataFolderReportsOnlyTheTrigger()
+        {
+            var sensor = StartSensor();
+            string folder = Application.streamingAssetsPath + "/testData/Skytrak";
+            string aside = folder + ".aside";
+            Directory.Move(folder, aside);
+            try
+            {
+                Directory.CreateDirectory(folder);
+                events.Clear();
+                sensor.PushTest();
+                Player.Run(1.5f);
+                Assert.Equal(new[] { SensorEventType.TRIGGER_DONE }, events.Select(x => x.e));
+
+                Directory.Delete(folder);
+                events.Clear();
+                Assert.Throws<DirectoryNotFoundException>(() => sensor.PushTest());
+                Player.Run(1.5f);
+                Assert.Equal(new[] { SensorEventType.TRIGGER_DONE }, events.Select(x => x.e));
+            }
+            finally
+            {
+                if (Directory.Exists(folder)) Directory.Delete(folder);
+                Directory.Move(aside, folder);
+            }
+        }
+
         [Fact]
         public void SpeedAndDistanceConvertBetweenUnits()
         {
