@@ -386,7 +386,7 @@ namespace Core.Logic.Challenge
             ISensor sensor = sensorMgr.golfSensor;
             speed = sensor.GetSpeedParams();
             spin = sensor.GetSpinParams();
-            flight = sensor.GetFlightParams();
+            flight = SimplifyAndSpeedUp(sensor.GetFlightParams());
 
             // Shots with fewer than 10 flight points are ignored. The sensor is re-armed so the
             // player can hit again.
