@@ -51,11 +51,12 @@ namespace Core.Logic.Challenge
         }
 
         /// <summary>
-        /// Points for a ring; a miss scores nothing.
+        /// Points for a ring; a miss gives -1, the out-of-bounds mark that the leaderboard shows
+        /// as OB (the challenge board shows 0 for it).
         /// </summary>
         public int GetScore(int ring)
         {
-            return ring >= 0 && ring < ringScores.Length ? ringScores[ring] : 0;
+            return ring >= 0 && ring < ringScores.Length ? ringScores[ring] : -1;
         }
 
         public void Highlight(int ring)
