@@ -77,7 +77,7 @@ namespace Host
         /// The ground is a box whose top is at y = 0; the ball's template body waits inactive under
         /// the balls' parent at the tee, with the golf ball's size and a trail.
         /// </summary>
-        static void BuildRange(PracticeLogic logic)
+        internal static void BuildRange(MonoBehaviour logic)
         {
             var camera = Kit.Go("MainCamera").AddComponent<Animator>();
             Kit.Set(logic, "cameraAnimator", camera);
@@ -91,7 +91,7 @@ namespace Host
 
             var centerLine = Kit.Go("CenterLine");
             centerLine.AddComponent<Image>().color = new Color(1f, 1f, 1f, 0.5f);
-            Kit.Set(logic, "goCenterLine", centerLine);
+            if (logic is PracticeLogic) Kit.Set(logic, "goCenterLine", centerLine);
             var markers = Kit.Go("RangeMarkers");
             for (int i = 1; i <= 6; i++)
             {
@@ -152,7 +152,7 @@ namespace Host
         }
 
         /// <summary>The numeric view: 14 values (the last one the club's name), the bars and the line.</summary>
-        static void BuildNumeric(NumericMenu menu)
+        internal static void BuildNumeric(NumericMenu menu)
         {
             var values = Kit.Go("values", menu.transform);
             var elements = new List<IResultElement>();
@@ -319,7 +319,7 @@ namespace Host
         /// the switches, the course condition slider from 50 to 150 %, and one toggle a ball type in
         /// DISTANCE_CONFIG_TYPE order; each widget is wired to its handler.
         /// </summary>
-        static void BuildSetting(SettingMenu menu)
+        internal static void BuildSetting(SettingMenu menu)
         {
             Kit.Set(menu, "dropdownCameraAngle", Dropdown(Kit.Make<CustomDropdown>("dropdownCameraAngle", menu.transform), PRACTICE_ANGLES.Select(a => a.ToString())));
             Kit.Set(menu, "dropdownLineCount", Dropdown(Kit.Make<CustomDropdownNoTranslate>("dropdownLineCount", menu.transform), LINE_COUNTS.Select(c => c.ToString())));
@@ -437,7 +437,7 @@ namespace Host
         /// A result element with its "value" text (one decimal for angles) and its "unit" text,
         /// translated from the unit's key.
         /// </summary>
-        static ResultElement Result(Transform parent, string name, bool withUnit = true)
+        internal static ResultElement Result(Transform parent, string name, bool withUnit = true)
         {
             var element = Kit.Make<ResultElement>(name, parent);
             var value = Kit.Tmp(element.transform, "value");
@@ -462,7 +462,7 @@ namespace Host
         /// Makes the calls the editor keeps on a prefab's widgets (a button's OnClick, a switch's
         /// events) again on each copy as it wakes, so they reach the copy's own objects.
         /// </summary>
-        static void OnWake<T>(T component, Action<T> wire) where T : Component =>
+        internal static void OnWake<T>(T component, Action<T> wire) where T : Component =>
             component.gameObject.AddComponent<Calls>().wire = go => wire(go.GetComponent<T>());
 
         class Calls : MonoBehaviour

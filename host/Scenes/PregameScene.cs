@@ -60,6 +60,7 @@ namespace Host
             Kit.Menu<TermsAndConditionReciteMenu>(manager);
             Kit.Menu<LogoutPromtMenu>(manager);
             Kit.Menu<ExitPromptMenu>(manager);
+            Kit.Menu<ChallengePlayerModeMenu>(manager, ChallengeScene.BuildPlayerModeMenu);
 
             manager.gameObject.SetActive(true);
         }
