@@ -22,24 +22,20 @@ namespace Tests
     {
         public static void Start(string scene, bool sdkSensor = false, bool noServer = false)
         {
-            Player.Reset();
             UnityEngine.Debug.Quiet = true;
             string dir = Path.Combine(Path.GetTempPath(), "golf-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             Environment.SetEnvironmentVariable("APP_DATA_DIR", dir);
             Lean.Localization.LeanLocalization.CurrentLanguage = "English";
             if (noServer) Scenes.Shutdown();
-            Scenes.Register(new Options { Scene = scene, SdkSensor = sdkSensor, NoServer = noServer });
-            Player.InstallContext();
-            SceneManager.LoadNow(scene);
-            Frames(0.1f);
+            Restart(scene, noServer, sdkSensor);
         }
 
         /// <summary>Starts again in the same data folder, as a second start of the program.</summary>
-        public static void Restart(string scene, bool noServer = false)
+        public static void Restart(string scene, bool noServer = false, bool sdkSensor = false)
         {
             Player.Reset();
-            Scenes.Register(new Options { Scene = scene, NoServer = noServer });
+            Scenes.Register(new Options { Scene = scene, SdkSensor = sdkSensor, NoServer = noServer });
             Player.InstallContext();
             SceneManager.LoadNow(scene);
             Frames(0.1f);

@@ -70,7 +70,7 @@ namespace UnityEngine
             if (!awoken)
             {
                 awoken = true;
-                if (this is MonoBehaviour) Player.SendMessageTo(this, "Awake");
+                if (this is MonoBehaviour) Player.Send(this, "Awake");
                 if (isDestroyed || !gameObject.activeInHierarchy) return;
             }
             if (enabledInternal) CallOnEnable();
@@ -87,14 +87,14 @@ namespace UnityEngine
             if (enableCalled) return;
             enableCalled = true;
             Player.ScheduleStart(this);
-            if (this is MonoBehaviour) Player.SendMessageTo(this, "OnEnable");
+            if (this is MonoBehaviour) Player.Send(this, "OnEnable");
         }
 
         internal void CallOnDisable()
         {
             if (!enableCalled) return;
             enableCalled = false;
-            if (this is MonoBehaviour) Player.SendMessageTo(this, "OnDisable");
+            if (this is MonoBehaviour) Player.Send(this, "OnDisable");
         }
     }
 

@@ -165,7 +165,7 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value = null)
         {
             foreach (var c in components.ToList())
-                if (c is MonoBehaviour mb) Player.SendMessageTo(mb, methodName, value);
+                if (c is MonoBehaviour mb) Player.Send(mb, methodName, value);
         }
 
         // ---------------------------------------------------------------- lookups

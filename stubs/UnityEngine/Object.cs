@@ -140,7 +140,7 @@ namespace UnityEngine
                 if (pair.Key is Component src)
                     SerializedCopier.CopyFields(src, (Component)pair.Value, map);
 
-            copy.transform.SetParentInternal(parent, false);
+            copy.transform.SetParentInternal(parent);
             if (parent != null && instantiateInWorldSpace)
             {
                 copy.transform.position = sourceGo.transform.position;
@@ -171,7 +171,7 @@ namespace UnityEngine
             {
                 if (child.gameObject.isDestroyed) continue;
                 GameObject childCopy = CloneHierarchy(child.gameObject, map);
-                childCopy.transform.SetParentInternal(copy.transform, false);
+                childCopy.transform.SetParentInternal(copy.transform);
             }
             return copy;
         }

@@ -221,9 +221,9 @@ namespace UnityEngine
             Vector3 point = sphere.transform.position - new Vector3(0f, sphere.radius, 0f);
             Vector3 rv = body != null ? body.velocity : Vector3.zero;
             foreach (var c in sphere.gameObject.components.ToList())
-                if (c is MonoBehaviour mb) Player.SendMessageTo(mb, message, new Collision(ground, point, rv));
+                if (c is MonoBehaviour mb) Player.Send(mb, message, new Collision(ground, point, rv));
             foreach (var c in ground.gameObject.components.ToList())
-                if (c is MonoBehaviour mb) Player.SendMessageTo(mb, message, new Collision(sphere, point, rv));
+                if (c is MonoBehaviour mb) Player.Send(mb, message, new Collision(sphere, point, rv));
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = float.PositiveInfinity,

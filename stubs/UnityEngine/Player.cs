@@ -86,7 +86,7 @@ namespace UnityEngine
             ResumeCoroutines(Phase.Update);
             foreach (var b in LiveBehaviours()) Send(b, "LateUpdate");
             ResumeCoroutines(Phase.EndOfFrame);
-            ProcessDestroyQueue(false);
+            ProcessDestroyQueue();
             FrameDone?.Invoke();
         }
 
@@ -220,8 +220,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void SendMessageTo(Component target, string message, object arg = null) => Send(target, message, arg);
-
         internal static void Report(Exception e)
         {
             Exceptions.Add(e);
@@ -304,7 +302,7 @@ namespace UnityEngine
         }
 
         /// <summary>Destroys what is due; called at the end of each frame and by the host after each command.</summary>
-        public static void ProcessDestroyQueue(bool dueOnly = false)
+        public static void ProcessDestroyQueue()
         {
             var due = destroyQueue.Where(d => d.at <= Time.time + 1e-6f).ToList();
             foreach (var d in due)
@@ -320,7 +318,7 @@ namespace UnityEngine
             {
                 case GameObject go:
                     if (go.activeInHierarchy) go.DeactivateHierarchy();
-                    go.transform.SetParentInternal(null, false);
+                    go.transform.SetParentInternal(null);
                     DestroyHierarchy(go);
                     break;
                 case Transform _:
@@ -367,16 +365,10 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float fixedTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static double timeAsDouble => time;
-        public static float timeSinceLevelLoad => time - levelLoadTime;
-        public static float smoothDeltaTime => deltaTime;
-        public static bool inFixedTimeStep { get; private set; }
 
-        static float levelLoadTime;
         static float frameDeltaTime;
 
         internal static void Advance(float dt)
@@ -389,13 +381,12 @@ namespace UnityEngine
             frameCount++;
         }
 
-        internal static void BeginFixedStep() { inFixedTimeStep = true; fixedTime += fixedDeltaTime; deltaTime = fixedDeltaTime; }
-        internal static void EndFixedStep() { inFixedTimeStep = false; deltaTime = frameDeltaTime; }
-        internal static void MarkLevelLoad() => levelLoadTime = time;
+        internal static void BeginFixedStep() { fixedTime += fixedDeltaTime; deltaTime = fixedDeltaTime; }
+        internal static void EndFixedStep() => deltaTime = frameDeltaTime;
 
         internal static void ResetClock()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = levelLoadTime = frameDeltaTime = 0f;
+            time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = frameDeltaTime = 0f;
             timeScale = 1f;
             frameCount = 0;
         }

@@ -86,7 +86,6 @@ namespace UnityEngine.SceneManagement
             if (index < 0) throw new ArgumentException("No builder for scene " + sceneName);
             Player.DestroySceneObjects();
             active = new Scene { name = sceneName, buildIndex = index };
-            Time.MarkLevelLoad();
             builders[index].build();
             sceneLoaded?.Invoke(active, LoadSceneMode.Single);
         }

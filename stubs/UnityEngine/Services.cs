@@ -186,14 +186,7 @@ namespace UnityEngine
     {
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
-        public static Object Load(string path, Type type)
-        {
-            Object asset = typeof(ScriptableObject).IsAssignableFrom(type)
-                ? ScriptableObject.CreateInstance(type)
-                : (Object)Activator.CreateInstance(type, true);
-            asset.name = Path.GetFileName(path);
-            return asset;
-        }
+        public static Object Load(string path, Type type) => Placeholders.BlankAsset(type, Path.GetFileName(path));
 
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
     }

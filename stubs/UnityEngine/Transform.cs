@@ -50,7 +50,7 @@ namespace UnityEngine
             Quaternion worldRot = rotation;
             Vector3 worldScale = lossyScale;
             if (wasActive && newParent != null && !newParent.gameObject.activeInHierarchy) gameObject.DeactivateHierarchy();
-            SetParentInternal(newParent, false);
+            SetParentInternal(newParent);
             if (worldPositionStays)
             {
                 position = worldPos;
@@ -63,7 +63,7 @@ namespace UnityEngine
 
         static float Div(float a, float b) => b == 0f ? a : a / b;
 
-        internal void SetParentInternal(Transform newParent, bool keepWorld)
+        internal void SetParentInternal(Transform newParent)
         {
             parentTransform?.children.Remove(this);
             parentTransform = newParent;
