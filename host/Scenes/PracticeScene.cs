@@ -230,7 +230,7 @@ namespace Host
         /// A table row: pressed, it is selected (and counted by its club block); a shot row also
         /// gets its delete button when it is made.
         /// </summary>
-        static GameObject Row(Transform block, string name, bool canDelete)
+        internal static GameObject Row(Transform block, string name, bool canDelete)
         {
             var go = Kit.Go(name, block, false);
             var background = go.AddComponent<Image>();
@@ -260,7 +260,7 @@ namespace Host
         /// The plot: side and top views (scaled together for yards) with their line templates, each
         /// ending in a dot; the list of club headers and shot buttons; the ellipse in the top view.
         /// </summary>
-        static HistoryPlotting BuildPlotting(GameObject plotting)
+        internal static HistoryPlotting BuildPlotting(GameObject plotting)
         {
             var side = Kit.Go("sideView", plotting.transform);
             var top = Kit.Go("topView", plotting.transform);

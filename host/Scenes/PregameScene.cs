@@ -125,16 +125,15 @@ namespace Host
         }
 
         /// <summary>
-        /// The table view: a club block (HistoryTableElement) template with its shot row and
-        /// average row templates, each row with a result element a column, and the unit labels
-        /// over the speed and distance columns; the plot view: line, header and shot button
-        /// templates in two scaled views.
+        /// The table view: a club block (HistoryTableElement) template with the practice table's
+        /// shot row and average row templates, and the unit labels over the speed and distance
+        /// columns; the plot view as the practice table has it.
         /// </summary>
         static void BuildHistoryTable(HistoryTableHumanMarkMenu menu, Transform templates)
         {
             var element = Kit.Make<HistoryTableElement>("clubBlock", templates);
-            Kit.Set(element, "historyTableRowTemplate", Row(element.transform, "row"));
-            Kit.Set(element, "avgTableRowTemplate", Row(element.transform, "avg"));
+            Kit.Set(element, "historyTableRowTemplate", PracticeScene.Row(element.transform, "row", true));
+            Kit.Set(element, "avgTableRowTemplate", PracticeScene.Row(element.transform, "avg", false));
             Kit.Set(menu, "shotHistoryElementTemplate", element.gameObject);
 
             var table = Kit.Get<GameObject>(menu, "goShotHistory").transform;
@@ -147,56 +146,8 @@ namespace Host
             Kit.Set(menu, "txtSpeedUnit", speedUnits);
             Kit.Set(menu, "txtDistanceUnit", distanceUnits);
 
-            var plotting = Kit.Get<HistoryPlotting>(menu, "historyPlotting");
-            plotting.transform.SetParent(Kit.Get<GameObject>(menu, "goShotPlotting").transform, false);
-            var side = Kit.Go("sideView", plotting.transform).transform;
-            var top = Kit.Go("topView", plotting.transform).transform;
-            Kit.Set(plotting, "tfScalers", new List<Transform> { side, top });
-            Kit.Set(plotting, "sideLineTemplate", Line(side, "sideLine"));
-            Kit.Set(plotting, "topLineTemplate", Line(top, "topLine"));
-            Kit.Set(plotting, "originalLineWidth", 2f);
-            Kit.Set(plotting, "highlightLineWidth", 5f);
-            Kit.Set(plotting, "sideButtonHighlight", new Color(1f, 0.9f, 0.3f));
-
-            var list = Kit.Go("shotList", plotting.transform).transform;
-            var clubHeader = Kit.Go("clubHeader", list, false);
-            var swatch = Kit.Go("swatch", Kit.Go("frame", clubHeader.transform).transform).transform;
-            Kit.Go("color", swatch).AddComponent<Image>();
-            Kit.Tmp(clubHeader.transform, "club");
-            Kit.Set(plotting, "clubHeaderTemplate", clubHeader);
-            var shot = Kit.Go("shot", list, false);
-            shot.AddComponent<Image>();
-            shot.AddComponent<Button>();
-            Kit.Tmp(shot.transform, "id");
-            Kit.Tmp(shot.transform, "total");
-            Kit.Set(plotting, "shotTemplate", shot);
-        }
-
-        /// <summary>A hidden row template: its number, one result element a column, a background.</summary>
-        static GameObject Row(Transform parent, string name)
-        {
-            var row = Kit.Make<HistoryTableRow>(name, parent);
-            var elements = new List<ResultElement>();
-            for (int i = 0; i < (int)Core.Logic.ResultData.PracticeHistoryCSVColName.Count; i++)
-            {
-                var element = Kit.Go(((Core.Logic.ResultData.PracticeHistoryCSVColName)i).ToString(), row.transform).AddComponent<ResultElement>();
-                Kit.Tmp(element.transform, "value").tag = "Decimal";
-                elements.Add(element);
-            }
-            Kit.Set(row, "resultElements", elements);
-            Kit.Set(row, "backgroundImgs", new List<Image> { Kit.Go("background", row.transform).AddComponent<Image>() });
-            Kit.Set(row, "normalColor", Color.white);
-            Kit.Set(row, "seletedColor", new Color(0.6f, 0.8f, 1f));
-            return row.gameObject;
-        }
-
-        /// <summary>A hidden plot line with the dot at its end.</summary>
-        static GameObject Line(Transform parent, string name)
-        {
-            var line = Kit.Go(name, parent, false);
-            line.AddComponent<UILineRenderer>();
-            Kit.Go("dot", line.transform).AddComponent<Image>();
-            return line;
+            var plotting = Kit.Go("historyPlotting", Kit.Get<GameObject>(menu, "goShotPlotting").transform);
+            Kit.Set(menu, "historyPlotting", PracticeScene.BuildPlotting(plotting));
         }
 
         /// <summary>
