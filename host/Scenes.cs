@@ -99,9 +99,9 @@ namespace Host
             var hud = Kit.Make<MenuManager>("HUDMenuManager", pregameManagers.transform);
             Kit.Menu<PregameHUDMenu>(hud);
             hud.gameObject.SetActive(true);
-            Kit.Make<HUDVirtualScreen>("HUDVirtualScreen", pregameManagers.transform).gameObject.SetActive(true);
-            var virtualScreen = Kit.Get<UnityEngine.UI.Button>(UnityEngine.Object.FindObjectOfType<HUDVirtualScreen>(true), "virtualScreen");
-            virtualScreen.gameObject.SetActive(false);
+            var hudScreen = Kit.Make<HUDVirtualScreen>("HUDVirtualScreen", pregameManagers.transform);
+            hudScreen.gameObject.SetActive(true);
+            Kit.Get<UnityEngine.UI.Button>(hudScreen, "virtualScreen").gameObject.SetActive(false);
 
             pregameManagers.SetActive(true);
         }
