@@ -7,8 +7,6 @@ namespace UnityEngine.InputSystem
 {
     public class ButtonControl
     {
-        public bool isPressed { get; internal set; }
-        public bool wasPressedThisFrame { get; internal set; }
         public bool wasReleasedThisFrame { get; internal set; }
     }
 
@@ -16,7 +14,6 @@ namespace UnityEngine.InputSystem
     {
         public static Mouse current { get; set; }
         public ButtonControl leftButton { get; } = new ButtonControl();
-        public ButtonControl rightButton { get; } = new ButtonControl();
     }
 
     public enum InputActionPhase { Disabled, Waiting, Started, Performed, Canceled }

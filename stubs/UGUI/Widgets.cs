@@ -143,17 +143,6 @@ namespace UnityEngine.UI
 
         public Toggle GetFirstActiveToggle() => ActiveToggles().FirstOrDefault();
 
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool oldAllowSwitchOff = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (var t in toggles.ToList())
-            {
-                if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false);
-            }
-            m_AllowSwitchOff = oldAllowSwitchOff;
-        }
-
         protected override void OnEnable()
         {
             EnsureValidState();

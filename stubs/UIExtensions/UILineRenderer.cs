@@ -19,7 +19,5 @@ namespace UnityEngine.UI.Extensions
             set { lineThickness = value; }
         }
 
-        public bool LineList { get; set; }
-        public bool RelativeSize { get; set; }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour: the link to the GameObject, lookups,
-// enabled state, coroutines and Invoke. Unity's messages (Awake, Start, Update, ...) are called by the
+// enabled state and coroutines. Unity's messages (Awake, Start, Update, ...) are called by the
 // Player, found by name by reflection.
 using System;
 using System.Collections;
@@ -33,7 +33,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => owner.GetComponentInParent<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null) => owner.SendMessage(methodName, value);
 
         /// <summary>The object has become active in the hierarchy: Awake once, then OnEnable.</summary>
         internal virtual void OnBecameActive()
@@ -100,8 +99,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
@@ -113,22 +110,7 @@ namespace UnityEngine
             return Player.StartCoroutine(this, routine);
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            var m = GetType().GetMethod(methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
-
         public void StopCoroutine(Coroutine routine) { if (routine != null) Player.StopCoroutine(routine); }
         public void StopCoroutine(IEnumerator routine) { if (routine != null) Player.StopCoroutine(this, routine); }
-        public void StopAllCoroutines() => Player.StopCoroutinesOf(this);
-
-        public void Invoke(string methodName, float time) => Player.ScheduleInvoke(this, methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Player.ScheduleInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Player.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => Player.CancelInvoke(this, methodName);
-        public bool IsInvoking(string methodName) => Player.IsInvoking(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

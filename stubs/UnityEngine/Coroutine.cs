@@ -145,7 +145,6 @@ namespace UnityEngine
         bool finished;
         public bool isDone => finished;
         public float progress => finished ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
         public int priority { get; set; }
         public event Action<AsyncOperation> completed;
 

@@ -162,12 +162,6 @@ namespace UnityEngine
             return default;
         }
 
-        public void SendMessage(string methodName, object value = null)
-        {
-            foreach (var c in components.ToList())
-                if (c is MonoBehaviour mb) Player.Send(mb, methodName, value);
-        }
-
         // ---------------------------------------------------------------- lookups
 
         /// <summary>An active object by name, or by path "a/b/c" from a root.</summary>
@@ -188,11 +182,5 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public static GameObject FindWithTag(string tag) =>
-            Player.LiveObjects().FirstOrDefault(go => go.activeInHierarchy && go.tag == tag);
-
-        public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            Player.LiveObjects().Where(go => go.activeInHierarchy && go.tag == tag).ToArray();
     }
 }

@@ -38,12 +38,6 @@ namespace UnityEngine
             return ReadInto(doc.RootElement, target, type);
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            using var doc = JsonDocument.Parse(json);
-            ReadInto(doc.RootElement, objectToOverwrite, objectToOverwrite.GetType());
-        }
-
         static IEnumerable<FieldInfo> Fields(Type type)
         {
             Type stop = typeof(Object).IsAssignableFrom(type) ? typeof(Object) : null;

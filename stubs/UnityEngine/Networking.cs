@@ -49,11 +49,8 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public long responseCode { get; private set; }
         public bool isDone => result != Result.InProgress;
-        public bool isNetworkError => result == Result.ConnectionError;
-        public bool isHttpError => result == Result.ProtocolError;
 
         HttpContent content;
-        readonly Dictionary<string, string> headers = new Dictionary<string, string>();
 
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
 
@@ -65,13 +62,11 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Post(string uri, string postData) =>
             new UnityWebRequest(uri, "POST") { content = new StringContent(postData ?? "", Encoding.UTF8, "application/x-www-form-urlencoded") };
 
-        public void SetRequestHeader(string name, string value) => headers[name] = value;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             var op = new UnityWebRequestAsyncOperation { webRequest = this };
             var request = new HttpRequestMessage(new HttpMethod(method), url) { Content = content };
-            foreach (var h in headers) request.Headers.TryAddWithoutValidation(h.Key, h.Value);
             var cts = timeout > 0 ? new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(timeout)) : new System.Threading.CancellationTokenSource();
             Task.Run(async () =>
             {
@@ -93,7 +88,6 @@ namespace UnityEngine.Networking
             return op;
         }
 
-        public void Abort() { }
         public void Dispose() { }
     }
 }

@@ -8,9 +8,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
-
     public class Object
     {
         static int nextInstanceId;
@@ -19,15 +16,11 @@ namespace UnityEngine
 
         internal bool isDestroyed;
 
-        public HideFlags hideFlags { get; set; }
-
         public virtual string name
         {
             get { return objectName ?? ""; }
             set { objectName = value; }
         }
-
-        public int GetInstanceID() => instanceId;
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.isDestroyed;
 

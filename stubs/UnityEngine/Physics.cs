@@ -9,17 +9,11 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
-    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
     public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
-    [Flags]
-    public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
 
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
         [SerializeField] float m_Mass = 1f;
         [SerializeField] float m_Drag;
         [SerializeField] bool m_IsKinematic;
@@ -27,33 +21,9 @@ namespace UnityEngine
 
         public float mass { get => m_Mass; set => m_Mass = value; }
         public float drag { get => m_Drag; set => m_Drag = value; }
-        public float angularDrag { get; set; } = 0.05f;
         public float maxAngularVelocity { get; set; } = 7f;
         public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
         public bool useGravity { get => m_UseGravity; set => m_UseGravity = value; }
-        public bool detectCollisions { get; set; } = true;
-        public RigidbodyInterpolation interpolation { get; set; }
-        public CollisionDetectionMode collisionDetectionMode { get; set; }
-        public RigidbodyConstraints constraints { get; set; }
-        public Vector3 position { get => transform.position; set => transform.position = value; }
-        public bool IsSleeping() => velocity.sqrMagnitude < 1e-6f;
-        public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-        public void WakeUp() { }
-        public void MovePosition(Vector3 p) => transform.position = p;
-
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            if (isKinematic) return;
-            switch (mode)
-            {
-                case ForceMode.Force: velocity += force / mass * Time.fixedDeltaTime; break;
-                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                case ForceMode.VelocityChange: velocity += force; break;
-            }
-        }
-
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { }
     }
 
     public class Collider : Component
@@ -64,7 +34,6 @@ namespace UnityEngine
 
         public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
         public PhysicMaterial material { get => m_Material; set => m_Material = value; }
-        public PhysicMaterial sharedMaterial { get => material; set => material = value; }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
     }
 
@@ -86,50 +55,12 @@ namespace UnityEngine
         public Vector3 center { get => m_Center; set => m_Center = value; }
     }
 
-    public class MeshCollider : Collider
-    {
-        public bool convex { get; set; }
-    }
-
-    public class CapsuleCollider : Collider
-    {
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-    }
-
-    public struct ContactPoint
-    {
-        public Vector3 point;
-        public Vector3 normal;
-    }
-
     public class Collision
     {
-        internal Collision(Collider other, Vector3 point, Vector3 relativeVelocity)
-        {
-            collider = other;
-            contacts = new[] { new ContactPoint { point = point, normal = Vector3.up } };
-            this.relativeVelocity = relativeVelocity;
-        }
+        internal Collision(Collider other) { collider = other; }
 
         public Collider collider { get; }
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
-        public ContactPoint[] contacts { get; }
-        public int contactCount => contacts.Length;
-        public ContactPoint GetContact(int index) => contacts[index];
-        public Vector3 relativeVelocity { get; }
-        public Vector3 impulse => relativeVelocity;
-    }
-
-    public struct RaycastHit
-    {
-        public Vector3 point;
-        public Vector3 normal;
-        public float distance;
-        public Collider collider;
-        public Transform transform => collider?.transform;
     }
 
     public static class Physics
@@ -197,12 +128,12 @@ namespace UnityEngine
                 if (touching && !wasTouching)
                 {
                     contacts[sphere] = ground;
-                    Notify(sphere, ground, "OnCollisionEnter", body);
+                    Notify(sphere, ground, "OnCollisionEnter");
                 }
                 else if (!touching && wasTouching)
                 {
                     contacts.Remove(sphere);
-                    Notify(sphere, previous, "OnCollisionExit", body);
+                    Notify(sphere, previous, "OnCollisionExit");
                 }
             }
 
@@ -216,55 +147,12 @@ namespace UnityEngine
             return top;
         }
 
-        static void Notify(SphereCollider sphere, Collider ground, string message, Rigidbody body)
+        static void Notify(SphereCollider sphere, Collider ground, string message)
         {
-            Vector3 point = sphere.transform.position - new Vector3(0f, sphere.radius, 0f);
-            Vector3 rv = body != null ? body.velocity : Vector3.zero;
             foreach (var c in sphere.gameObject.components.ToList())
-                if (c is MonoBehaviour mb) Player.Send(mb, message, new Collision(ground, point, rv));
+                if (c is MonoBehaviour mb) Player.Send(mb, message, new Collision(ground));
             foreach (var c in ground.gameObject.components.ToList())
-                if (c is MonoBehaviour mb) Player.Send(mb, message, new Collision(sphere, point, rv));
+                if (c is MonoBehaviour mb) Player.Send(mb, message, new Collision(sphere));
         }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = float.PositiveInfinity,
-            int layerMask = -1, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            hit = default;
-            Vector3 d = direction.normalized;
-            Collider best = null;
-            float bestDistance = maxDistance;
-            foreach (var ground in Object.FindObjectsOfType<Collider>().Where(c => c.enabled && !(c is SphereCollider)))
-            {
-                if (Math.Abs(d.y) < 1e-6f) continue;
-                float distance = (GroundHeight(ground) - origin.y) / d.y;
-                if (distance >= 0f && distance <= bestDistance) { best = ground; bestDistance = distance; }
-            }
-            if (best == null) return false;
-            hit = new RaycastHit { collider = best, distance = bestDistance, point = origin + d * bestDistance, normal = Vector3.up };
-            return true;
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = -1) =>
-            Raycast(origin, direction, out _, maxDistance, layerMask);
-
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = -1) =>
-            Raycast(ray.origin, ray.direction, out hit, maxDistance, layerMask);
-    }
-
-    public struct Ray
-    {
-        public Vector3 origin;
-        public Vector3 direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 GetPoint(float distance) => origin + direction * distance;
-    }
-
-    public struct LayerMask
-    {
-        public int value;
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int value) => new LayerMask { value = value };
-        public static int GetMask(params string[] layerNames) => -1;
-        public static int NameToLayer(string layerName) => 0;
     }
 }

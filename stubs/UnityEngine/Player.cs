@@ -19,7 +19,6 @@ namespace UnityEngine
         static readonly HashSet<Behaviour> started = new HashSet<Behaviour>(ReferenceEqualityComparer.Instance);
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<(Object obj, float at)> destroyQueue = new List<(Object, float)>();
-        static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         static readonly Dictionary<(Type, string), MethodInfo> messageCache = new Dictionary<(Type, string), MethodInfo>();
         static float fixedAccumulator;
         static readonly MainThreadContext mainThreadContext = new MainThreadContext();
@@ -29,9 +28,6 @@ namespace UnityEngine
 
         /// <summary>Set by Application.Quit; the host ends when it sees it.</summary>
         public static bool QuitRequested { get; private set; }
-
-        /// <summary>Raised after every frame; the host and tests may hook into it.</summary>
-        public static event Action FrameDone;
 
         internal static void Register(GameObject go) => objects.Add(go);
 
@@ -49,7 +45,6 @@ namespace UnityEngine
             started.Clear();
             coroutines.Clear();
             destroyQueue.Clear();
-            invokes.Clear();
             Exceptions.Clear();
             mainThreadContext.Clear();
             fixedAccumulator = 0f;
@@ -81,13 +76,11 @@ namespace UnityEngine
             }
 
             foreach (var b in LiveBehaviours()) Send(b, "Update");
-            RunInvokes();
             mainThreadContext.Run();
             ResumeCoroutines(Phase.Update);
             foreach (var b in LiveBehaviours()) Send(b, "LateUpdate");
             ResumeCoroutines(Phase.EndOfFrame);
             ProcessDestroyQueue();
-            FrameDone?.Invoke();
         }
 
         /// <summary>Runs frames of <paramref name="dt"/> until <paramref name="seconds"/> of unscaled time have passed.</summary>
@@ -261,36 +254,6 @@ namespace UnityEngine
                 if (co.ReadyIn(phase)) co.Step();
             }
             coroutines.RemoveAll(c => c.done);
-        }
-
-        // ---------------------------------------------------------------- Invoke
-
-        class InvokeEntry
-        {
-            public MonoBehaviour target;
-            public string method;
-            public float at;
-            public float repeat;
-        }
-
-        internal static void ScheduleInvoke(MonoBehaviour target, string method, float delay, float repeat) =>
-            invokes.Add(new InvokeEntry { target = target, method = method, at = Time.time + delay, repeat = repeat });
-
-        internal static void CancelInvoke(MonoBehaviour target, string method) =>
-            invokes.RemoveAll(i => ReferenceEquals(i.target, target) && (method == null || i.method == method));
-
-        internal static bool IsInvoking(MonoBehaviour target, string method) =>
-            invokes.Any(i => ReferenceEquals(i.target, target) && i.method == method);
-
-        static void RunInvokes()
-        {
-            foreach (var entry in invokes.ToList())
-            {
-                if (entry.target.isDestroyed) { invokes.Remove(entry); continue; }
-                if (Time.time < entry.at || !entry.target.isActiveAndEnabled) continue;
-                if (entry.repeat > 0f) entry.at += entry.repeat; else invokes.Remove(entry);
-                Send(entry.target, entry.method);
-            }
         }
 
         // ---------------------------------------------------------------- destruction

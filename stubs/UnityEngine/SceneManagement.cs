@@ -13,9 +13,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded => name != null;
-        public bool IsValid() => name != null;
-        public GameObject[] GetRootGameObjects() => Player.RootObjects().Where(g => !g.keptOnLoad).ToArray();
     }
 
     public static class SceneManager
@@ -34,7 +31,6 @@ namespace UnityEngine.SceneManagement
             builders.Add((sceneName, build));
         }
 
-        public static int sceneCountInBuildSettings => builders.Count;
 
         public static Scene GetActiveScene() => active;
 

@@ -32,18 +32,10 @@ namespace UnityEngine
         public static bool Quiet { get; set; }
 
         public static void Log(object message) => Write(LogType.Log, message);
-        public static void Log(object message, Object context) => Write(LogType.Log, message);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
         public static void LogError(object message) => Write(LogType.Error, message);
-        public static void LogError(object message, Object context) => Write(LogType.Error, message);
         public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
         public static void LogException(Exception exception) => Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message + " " + exception.StackTrace);
-        public static void Assert(bool condition, object message = null) { if (!condition) Write(LogType.Assert, message ?? "Assertion failed"); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f) { }
     }
 
     public static class PlayerPrefs
@@ -83,23 +75,16 @@ namespace UnityEngine
 
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
 
         public static void SetInt(string key, int value) => Put(key, value);
-        public static void SetFloat(string key, float value) => Put(key, value);
         public static void SetString(string key, string value) => Put(key, value);
 
         public static int GetInt(string key, int defaultValue = 0) =>
             Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? (v.TryGetInt32(out int i) ? i : (int)v.GetDouble()) : defaultValue;
 
-        public static float GetFloat(string key, float defaultValue = 0f) =>
-            Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? (float)v.GetDouble() : defaultValue;
-
         public static string GetString(string key, string defaultValue = "") =>
             Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
     }
-
-    public enum RuntimePlatform { WindowsPlayer, WindowsEditor, OSXPlayer, OSXEditor, LinuxPlayer, LinuxEditor, Android, IPhonePlayer }
 
     public static class Application
     {
@@ -126,16 +111,9 @@ namespace UnityEngine
             get { string d = Path.Combine(Path.GetTempPath(), "golf-monitor-cache"); Directory.CreateDirectory(d); return d; }
         }
 
-        public static string version { get; set; } = "1.0";
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool runInBackground { get; set; }
 
         public static void Quit() => Player.Quit();
-        public static void Quit(int exitCode) => Player.Quit();
-        public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
     }
 
     public static class SleepTimeout
@@ -144,29 +122,14 @@ namespace UnityEngine
         public const int SystemSetting = -2;
     }
 
-    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
-
-    public struct Resolution
-    {
-        public int width;
-        public int height;
-        public int refreshRate;
-    }
 
     public static class Screen
     {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
-        public static float dpi => 96f;
         public static Rect safeArea => new Rect(0f, 0f, width, height);
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static bool fullScreen { get; set; }
-        public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-        public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; }
     }
 
     /// <summary>The one display of this host, the size of the screen.</summary>
@@ -176,9 +139,6 @@ namespace UnityEngine
         public static Display[] displays { get; } = { main };
         public int systemWidth => Screen.width;
         public int systemHeight => Screen.height;
-        public int renderingWidth => Screen.width;
-        public int renderingHeight => Screen.height;
-        public void Activate() { }
     }
 
     /// <summary>No asset is bundled: each load gives a blank asset of the asked type, named after its path.</summary>
@@ -188,6 +148,5 @@ namespace UnityEngine
 
         public static Object Load(string path, Type type) => Placeholders.BlankAsset(type, Path.GetFileName(path));
 
-        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
     }
 }

@@ -63,7 +63,6 @@ namespace iText.Layout.Properties
         UnitValue(float value, bool isPercent) { Value = value; IsPercent = isPercent; }
 
         public static UnitValue CreatePercentValue(float value) => new UnitValue(value, true);
-        public static UnitValue CreatePointValue(float value) => new UnitValue(value, false);
 
         public static UnitValue[] CreatePercentArray(float[] values)
         {
@@ -169,7 +168,6 @@ namespace iText.Layout.Element
         public Table(int numColumns) : this(UnitValue.CreatePercentArray(numColumns)) { }
         public Table AddCell(Cell cell) { cells.Add(cell); return this; }
         public Table AddCell(string text) => AddCell(new Cell().Add(new Paragraph(text)));
-        public int GetNumberOfColumns() => columns.Length;
     }
 
     public class AreaBreak : IBlockElement
