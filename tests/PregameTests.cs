@@ -118,6 +118,10 @@ namespace Tests
 
             Game.Do("HistoryMenu.btnSession");
             Assert.Equal(3, Count("clubBlock(Clone)/row(Clone)/txtID"));
+            Game.Do("HistoryTableHumanMarkMenu.row(Clone)#2");
+            Game.Do("HistoryTableHumanMarkMenu.OnNavigatePlottingButtonPressed");
+            Assert.Equal(1, Count("topLine(Clone): [line"));
+            Game.Do("HistoryTableHumanMarkMenu.OnNavigateTableButtonPressed");
             var store = ServiceLocator.Get<UserRecordMgr>();
             Game.Do("HistoryTableElement.OnBtnDelete", "row(Clone)");
             Game.Do("HistoryTableElement.OnBtnDelete", "row(Clone)");

@@ -146,7 +146,8 @@ namespace Host
             Kit.Set(menu, "txtSpeedUnit", speedUnits);
             Kit.Set(menu, "txtDistanceUnit", distanceUnits);
 
-            var plotting = Kit.Go("historyPlotting", Kit.Get<GameObject>(menu, "goShotPlotting").transform);
+            var plotting = Kit.Go("plotting", menu.transform);
+            Kit.Set(menu, "goShotPlotting", Kit.Go("goShotPlotting", plotting.transform, false));
             Kit.Set(menu, "historyPlotting", PracticeScene.BuildPlotting(plotting));
         }
 
