@@ -76,6 +76,12 @@ namespace Tests
             Assert.Equal("m/s", Game.Line("ballSpeed/unit"));
             Assert.Equal(2, Count("trails/uiTrailTemplate(Clone): [line"));
             Assert.Equal(2, StoredShots());
+
+            // Closing the program ends the session: its stop time is stored.
+            Application.Quit();
+            Game.Restart("PREGAME", noServer: true);
+            ClubResultList session = ServiceLocator.Get<UserRecordMgr>().GetAllSesstion(new List<SESSION_TYPE> { SESSION_TYPE.PRACTICE }, 10, 0).Values.Single();
+            Assert.True(session.stopTime > session.startTime);
         }
 
         [Fact]

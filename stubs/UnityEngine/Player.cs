@@ -107,6 +107,9 @@ namespace UnityEngine
                 foreach (var c in go.components.ToList())
                     if (c is MonoBehaviour mb && !mb.isDestroyed) Send(mb, "OnApplicationQuit");
             QuitRequested = true;
+            // Then, as the player shuts down, every object is disabled and destroyed: the scene's
+            // first, the objects kept across loads last.
+            foreach (var go in RootObjects().OrderBy(g => g.keptOnLoad).ToList()) DestroyNow(go);
         }
 
         /// <summary>
