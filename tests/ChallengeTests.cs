@@ -65,10 +65,11 @@ namespace Tests
             Assert.Equal("Longest Drive Challenge", Game.Line("ChallengePlayerModeMenu/header"));
             Game.Do("ChallengePlayerModeMenu.btnSingle");
             Assert.Equal("45", Game.Line("goSingleLongDriveSetting/value"));
-            // A width toggle beyond the slider's bounds is kept as it is; the slider stops at 30.
-            Game.Do("ChallengePlayerModeMenu.OnWidthRangesToggled", "10#2");
-            Assert.Equal("10", Game.Line("goSingleLongDriveSetting/value"));
-            Assert.Equal("[slider 30]", Game.Line("sldSinglePlayerDistToRangesWidth"));
+            // A width toggle pressed sets the width and moves the slider with it.
+            Game.Do("ChallengePlayerModeMenu.90#2");
+            Assert.Equal("90", Game.Line("goSingleLongDriveSetting/value"));
+            Assert.Equal("[slider 90]", Game.Line("sldSinglePlayerDistToRangesWidth"));
+            Assert.Equal(90, Data.rangeWidth);
             Assert.Equal(new[] { "Player1" }, Data.playerGameInfos.Select(p => p.name));
             Game.Do("ChallengePlayerModeMenu.OnExitPressed");
 

@@ -31,10 +31,10 @@ namespace Host
         static readonly string[] BOARD = { "heroTotal", "side", "launchAngle", "backSpin", "ballSpeed", "clubSpeed", "sideSpin", "spinAxis", "horizontalAngle", "pinDistance", "total" };
 
         /// <summary>
-        /// The fairway widths offered beside the width slider, in yards; the menu keeps a toggle's
-        /// width as it is, so the narrowest lies below the slider's 30.
+        /// The fairway widths offered beside the width slider, in yards, within the slider's 30 to
+        /// 150 (the slider's own handler writes its clamped value back).
         /// </summary>
-        static readonly int[] RANGE_WIDTHS = { 10, 45, 90 };
+        static readonly int[] RANGE_WIDTHS = { 30, 45, 90 };
 
         /// <summary>The target's outer diameters in yards: large, medium, small.</summary>
         static readonly int[] TARGET_SIZES = { 150, 100, 50 };
