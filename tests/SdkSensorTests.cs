@@ -14,7 +14,7 @@ namespace Tests
     public class SdkSensorTests
     {
         [Fact]
-        public void DiscoversConnectsAndReportsAShot()
+        public void DiscoversConnectsReportsAShotAndUpgrades()
         {
             Game.Start("LOGIN");
             var events = new List<SensorEventType>();
@@ -41,6 +41,11 @@ namespace Tests
                 Assert.True(events.IndexOf(SensorEventType.TRIGGER_DONE) < events.IndexOf(SensorEventType.DATA_DONE));
                 Assert.True(sensor.GetSpeedParams().totalSpeed.TotalMeterPerSecond > 20);
                 Assert.True(sensor.GetFlightParams().validPointCount >= 10);
+
+                sensor.UpdateFirmware();
+                Game.Until(() => sensor.GetProgressPercent() == 100);
+                sensor.GetUpgradeResult();
+                Game.Until(() => events.Contains(SensorEventType.UPGRADE_SUCCESS));
             }
             finally
             {

@@ -566,6 +566,8 @@ namespace Sensor
 
         public override void GetUpgradeResult()
         {
+            // Only the SDK's success event clears isUpdateAvailable; an error leaves it set.
+            eventQueue.Enqueue(isUpdateAvailable ? SensorEventType.UPGRAGE_FAILED : SensorEventType.UPGRADE_SUCCESS);
         }
     }
 }

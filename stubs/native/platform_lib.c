@@ -182,11 +182,11 @@ static void run(int job)
     case JOB_DROP: emit(EVT_DISCONNECTED); break;
     case JOB_SCAN: emit(EVT_SCAN_LIST); break;
     case JOB_UPGRADE:
-        progress += 10;
-        if (progress < 100) { after(200, JOB_UPGRADE); break; }
+        if (progress < 90) { progress += 10; after(200, JOB_UPGRADE); break; }
         info.minorVer += 1;
         upgradeAvailable = 0;
         emit(EVT_FW_SUCCESS);
+        progress = 100;
         emit(EVT_STATIC);
         break;
     case JOB_LEVEL:
