@@ -1,4 +1,8 @@
+using System.Reflection;
+using Core.UI;
+using Host;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -74,10 +78,20 @@ namespace Tests
             StartAgreed(false);
             Game.Do("LoginSignupMenu.OnBtnSignupPressed");
             Game.Do("SignupMenu.OnContinueButtonPressed", "ree1=AAAA-1111", "ree3=CCCC-3333");
-            Game.Until(() => Game.Screen().Contains("ree3/ErrorText: Invalid serial number."));
-            Assert.Contains("ree1/ErrorText: Invalid serial number.", Game.Screen());
+            Game.Until(() => Game.Screen().Contains("ree3/ErrorText: Invalid serial number.") && Game.Screen().Contains("ree1/ErrorText: Invalid serial number."));
             Assert.DoesNotContain("ree2/ErrorText", Game.Screen());
             Assert.DoesNotContain("/step1", Game.Screen());
+            // An emptied field loses its error.
+            Game.Do("SignupMenu.OnContinueButtonPressed", "ree1=", "ree2=BBBB-2222");
+            Game.Until(() => Game.Screen().Contains("ree2/ErrorText"));
+            Assert.DoesNotContain("ree1/ErrorText", Game.Screen());
+
+            // Step 1 lies behind a valid serial, which the stand-in never gives: its check is called
+            // directly. An empty first name beside a filled second name marks the row.
+            InputField secondName = Kit.Get<InputField>(SignupMenu.Instance, "txtName2");
+            secondName.text = "Taro";
+            Assert.False((bool)typeof(SignupMenu).GetMethod("CheckInfoValid", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(SignupMenu.Instance, null));
+            Assert.True(secondName.transform.parent.Find("ErrorText").gameObject.activeSelf);
 
             Game.Do("SignupMenu.OnBackButtonPressed");
             Game.Frames(0.1f);

@@ -75,6 +75,7 @@ namespace Core.UI
                     foreach (var field in ifMultiRee)
                     {
                         var errorTf = field.transform.FindChildByTag("ErrorText");
+                        errorTf.gameObject.SetActive(false);
                     }
 
                     // Only non-empty fields are checked, and their count is what step 1 waits for.
@@ -168,6 +169,7 @@ namespace Core.UI
             {
                 var infoTfs = splitInputField.FindDeepChildrenByTag("InfoText");
                 var errorTf = splitInputField.FindChildByTag("ErrorText");
+                errorTf.gameObject.SetActive(false);
 
                 foreach (var infoTf in infoTfs)
                 {
@@ -176,7 +178,6 @@ namespace Core.UI
                         errorTf.gameObject.SetActive(true);
                         isInfoFilled = false;
                     }
-                    else errorTf.gameObject.SetActive(false);
                 }
             }
 
