@@ -219,11 +219,7 @@ namespace Host
             });
             Kit.Set(menu, "shotHistoryElementTemplate", block);
 
-            // The plot is built (its lines found by GetComponentInChildren) before its panel is
-            // switched on, so the views stay active beside the panel.
-            var plotting = Kit.Go("plotting", menu.transform);
-            Kit.Set(menu, "goShotPlotting", Kit.Go("goShotPlotting", plotting.transform, false));
-            Kit.Set(menu, "historyPlotting", BuildPlotting(plotting));
+            BuildPlotting(menu);
         }
 
         /// <summary>
@@ -257,11 +253,15 @@ namespace Host
         }
 
         /// <summary>
-        /// The plot: side and top views (scaled together for yards) with their line templates, each
-        /// ending in a dot; the list of club headers and shot buttons; the ellipse in the top view.
+        /// A table menu's plot: side and top views (scaled together for yards) with their line
+        /// templates, each ending in a dot; the list of club headers and shot buttons; the ellipse
+        /// in the top view. The plot is built (its lines found by GetComponentInChildren) beside
+        /// the menu's plot panel, which starts off, so the views are active when the menu fills them.
         /// </summary>
-        internal static HistoryPlotting BuildPlotting(GameObject plotting)
+        internal static void BuildPlotting(Component menu)
         {
+            var plotting = Kit.Go("plotting", menu.transform);
+            Kit.Set(menu, "goShotPlotting", Kit.Go("goShotPlotting", plotting.transform, false));
             var side = Kit.Go("sideView", plotting.transform);
             var top = Kit.Go("topView", plotting.transform);
             var list = Kit.Go("shots", plotting.transform);
@@ -285,7 +285,7 @@ namespace Host
             Kit.Set(component, "sideButtonUnHighlight", Color.white);
             Kit.Set(component, "tfScalers", new List<Transform> { side.transform, top.transform });
             Kit.Set(component, "ellipse", Kit.Make<EllipseTesting>("ellipse", top.transform));
-            return component;
+            Kit.Set(menu, "historyPlotting", component);
         }
 
         static GameObject PlotLine(Transform parent, string name)

@@ -146,9 +146,7 @@ namespace Host
             Kit.Set(menu, "txtSpeedUnit", speedUnits);
             Kit.Set(menu, "txtDistanceUnit", distanceUnits);
 
-            var plotting = Kit.Go("plotting", menu.transform);
-            Kit.Set(menu, "goShotPlotting", Kit.Go("goShotPlotting", plotting.transform, false));
-            Kit.Set(menu, "historyPlotting", PracticeScene.BuildPlotting(plotting));
+            PracticeScene.BuildPlotting(menu);
         }
 
         /// <summary>
