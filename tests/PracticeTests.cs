@@ -193,6 +193,30 @@ namespace Tests
         }
 
         [Fact]
+        public void NumericViewOpenedMidShotOrClosedEarlyRaisesNothingAndLeavesNoSensorHandler()
+        {
+            Game.Start("PRACTICE", noServer: true);
+            // The shot's data arrives after the view has opened, its trigger before.
+            Game.Do("PracticeMenu.OnTestBtnPressed");
+            Game.Do("PracticeMenu.ShowSideMenu");
+            Game.Do("SideMenu.OnNumericPressed");
+            Game.Frames(3f);
+            Game.Do("NumericMenu.Hide");
+            Game.Do("SideMenu.Hide");
+            Game.Frames(1f);
+            // Closed before its slide-in ends.
+            Game.Do("PracticeMenu.ShowSideMenu");
+            Game.Do("SideMenu.OnNumericPressed");
+            Game.Frames(0.1f);
+            Game.Do("NumericMenu.Hide");
+            Game.Frames(1f);
+            Assert.Empty(Player.Exceptions);
+            var handlers = (Delegate)typeof(ISensor).GetField("onSensorEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .GetValue(ServiceLocator.Get<SensorMgr>().golfSensor);
+            Assert.DoesNotContain(handlers.GetInvocationList(), h => h.Target is UnityEngine.Object o && o == null);
+        }
+
+        [Fact]
         public void SessionTableGroupsByClubSelectsDeletesPlotsAndStartsANewSession()
         {
             Game.Start("PRACTICE", noServer: true);

@@ -81,12 +81,16 @@ namespace Core.UI {
         }
 
         /// <summary>
-        /// Assumes StartAnim has run; if the menu is destroyed before the slide-in finishes,
-        /// ingameLogicInterface is still null here.
+        /// The subscriptions exist only once StartAnim has run; a menu destroyed before the
+        /// slide-in finishes has none.
         /// </summary>
         protected override void OnDestroy() {
-            ingameLogicInterface.GetBallBehavior().onBallMoved -= OnBallMoved;
-            ingameLogicInterface.GetBallBehavior().onBallDone -= OnBallDone;
+            resultElementsSequence?.Kill();
+            if (ingameLogicInterface != null) {
+                ServiceLocator.Get<Core.Logic.Managers.SensorMgr>().golfSensor.onSensorEvent -= GolfSensor_onSensorEvent;
+                ingameLogicInterface.GetBallBehavior().onBallMoved -= OnBallMoved;
+                ingameLogicInterface.GetBallBehavior().onBallDone -= OnBallDone;
+            }
             base.OnDestroy();
         }
 
@@ -345,10 +349,10 @@ namespace Core.UI {
         }
 
         /// <summary>
-        /// If DATA_DONE arrives before any TRIGGER_DONE the sequence is still null here.
+        /// If DATA_DONE arrives before any TRIGGER_DONE there is no sequence to pause yet.
         /// </summary>
         public void DoStopResultValueUpdate() {
-            resultElementsSequence.Pause();
+            resultElementsSequence?.Pause();
         }
     }
 }

@@ -35,13 +35,18 @@ namespace Core.UI
 		{
 			DoAnimSlideIn(tfSideMenu, true);
             sensorMgr = ServiceLocator.Get<SensorMgr>();
-            // This subscription has no matching unsubscribe here, so each Show adds another
-            // handler to the sensor event.
             sensorMgr.golfSensor.onSensorEvent += GolfSensor_onSensorEvent;
             UpdateRollTilt();
             isActive = true;
             willConfirmExit = _willConfirmExit;
 		}
+
+        protected override void OnDestroy()
+        {
+            if (sensorMgr != null)
+                sensorMgr.golfSensor.onSensorEvent -= GolfSensor_onSensorEvent;
+            base.OnDestroy();
+        }
 
         private void GolfSensor_onSensorEvent(object sender, SensorEventType e)
         {
