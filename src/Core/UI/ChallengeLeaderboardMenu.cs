@@ -153,7 +153,7 @@ namespace Core.UI
             if (challengeData.challengeType == SESSION_TYPE.TARGET_MODE)
             {
                 // Target mode highlights the total rather than the best single shot.
-                maxIndex = challengeResults.Count;
+                maxIndex = challengeData.shotsPerRound;
             }
 
             float totalResult = 0;
@@ -198,9 +198,8 @@ namespace Core.UI
                     resultUnit);
             }
 
-            // For target mode maxIndex equals the shot count, which after the loop above is the
-            // index of the appended total slot (only when challengeResults.Count equals
-            // shotsPerRound), so the total is highlighted instead of a shot.
+            // For target mode maxIndex equals shotsPerRound, which after the loop above is the
+            // index of the appended total slot, so the total is highlighted instead of a shot.
             goBestGameScores.transform.GetChild(maxIndex).GetComponent<Image>().color = colorMaxHighlight;
 
             // Centers the row by splitting the leftover width evenly, e.g. a 1000 wide container

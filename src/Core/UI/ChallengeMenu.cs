@@ -410,7 +410,7 @@ namespace Core.UI
         }
 
         /// <summary>
-        /// value arrives in yards. It is converted and relabelled only when the setting is meters.
+        /// value arrives in yards. It is converted only when the setting is meters; the label follows the setting.
         /// </summary>
         public void ShowInfoBoard(float value, bool isDistance)
         {
@@ -434,7 +434,12 @@ namespace Core.UI
                     tf.GetComponent<TextMeshProUGUI>().text = LeanLocalization.GetTranslationText("METERS");
                 }
             }
-            
+            else
+            {
+                Transform tf = (isDistance ? goDistanceInfoBoard : goRangeInfoBoard).transform.GetChild(1);
+                tf.GetComponent<LeanLocalizedTextMeshProUGUI>().TranslationName = "YARDS";
+                tf.GetComponent<TextMeshProUGUI>().text = LeanLocalization.GetTranslationText("YARDS");
+            }
 
             if (isDistance)
             {

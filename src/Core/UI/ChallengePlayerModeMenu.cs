@@ -114,10 +114,10 @@ namespace Core.UI
                                 tfPlayerToggle.GetChild(0).GetComponent<Toggle>().onValueChanged.AddListener(OnPlayerToggle);
                                 InputField iField = tfPlayerToggle.GetChild(1).GetComponent<InputField>();
                                 InputFieldExtension extension = iField.GetComponent<InputFieldExtension>();
-                                // These keyboard handlers are added again on every entry and also
-                                // in OnSelectPlayerCountDone, and nothing shown removes them.
-                                // Repeated visits can stack handlers, so one keyboard event may
-                                // start several identical tweens.
+                                // Handlers of an earlier entry are removed first, here and in
+                                // OnSelectPlayerCountDone, so one keyboard event starts one tween.
+                                extension.onVirtualKeyboardAppear -= OnVirtualKeyboardAppear;
+                                extension.onVirtualKeyboardDisappear -= OnVirtualKeyboardDisappear;
                                 extension.onVirtualKeyboardAppear += OnVirtualKeyboardAppear;
                                 extension.onVirtualKeyboardDisappear += OnVirtualKeyboardDisappear;
                                 // The input fields at positions 0 and 3 are renamed to the flag,
@@ -406,6 +406,8 @@ namespace Core.UI
                 {
                     InputField iField = tfPlayerToggle.GetChild(1).GetComponent<InputField>();
                     InputFieldExtension extension = iField.GetComponent<InputFieldExtension>();
+                    extension.onVirtualKeyboardAppear -= OnVirtualKeyboardAppear;
+                    extension.onVirtualKeyboardDisappear -= OnVirtualKeyboardDisappear;
                     extension.onVirtualKeyboardAppear += OnVirtualKeyboardAppear;
                     extension.onVirtualKeyboardDisappear += OnVirtualKeyboardDisappear;
                     string playerName = iField.text.Trim();

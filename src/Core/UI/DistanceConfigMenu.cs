@@ -128,7 +128,7 @@ namespace Core.UI
         /// </summary>
         public void OnSaveBtnPressed()
         {
-            for (int i = 0; i > distanceConfigSliders.Count; i++)
+            for (int i = 0; i < distanceConfigSliders.Count; i++)
             {
                 DistanceRangeConfig range = new DistanceRangeConfig(setting[i]);
                 range.percent = distanceConfigSliders[i].GetValue();

@@ -44,6 +44,7 @@ namespace Core.UI
 		WifiNetwork[] wifiNetworks;
 		int networkSelected;
 		int stepIdx;
+		Tween loadingTween;
 
 		List<ConnectionElement> connectionElements = new List<ConnectionElement>();
 
@@ -65,6 +66,7 @@ namespace Core.UI
 		{
 			base.OnDestroy();
 
+			loadingTween?.Kill();
 			sensorMgr.golfSensor.onSensorEvent -= GolfSensor_onSensorEvent;
 		}
 
@@ -259,6 +261,8 @@ namespace Core.UI
 		{
 			ClearWifiData();
 			wifiNetworks = sensorMgr.golfSensor.GetNetworkScanned();
+			// A rescan keeps the network shown on the button where it is still listed, else the first.
+			networkSelected = Mathf.Max(0, System.Array.FindIndex(wifiNetworks, n => n.SSIDName == btnSelectedNetwork.GetComponentInChildren<Text>().text));
 
 			GameObject go;
 			int i = 0;
@@ -304,8 +308,9 @@ namespace Core.UI
 			LoadingCircle.SetActive(true);
 
 			// Steps 0 to 16 over one second, cast to int, turn the circle in 22.5 degree ticks; 16
-			// ticks make one full turn and it loops forever.
-			DOTween.To(x => {
+			// ticks make one full turn and it loops until the menu goes or connect is pressed again.
+			loadingTween?.Kill();
+			loadingTween = DOTween.To(x => {
 				LoadingCircle.transform.rotation = Quaternion.Euler(0, 0, (int)x * 22.5f);
 			}, 0, 16, 1)
 			.SetLoops(-1);

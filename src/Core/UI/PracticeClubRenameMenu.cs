@@ -23,13 +23,14 @@ namespace Core.UI
         [SerializeField] private RectTransform rtKeyboardDodger;
 
         /// <summary>
-        /// Listeners are added on every Init without being removed, so reopening the same instance
-        /// adds more keyboard handlers.
+        /// Keyboard handlers of an earlier Init on this instance are removed before they are added.
         /// </summary>
         private TaskCompletionSource<(CLUB_TYPE, string)> Init((CLUB_TYPE clubType, string name) clubInfo)
         {
             this.clubInfo = clubInfo;
             InputFieldExtension ext = inputField.GetComponent<InputFieldExtension>();
+            ext.onVirtualKeyboardAppear -= OnVirtualKeyboardAppear;
+            ext.onVirtualKeyboardDisappear -= OnVirtualKeyboardDisappear;
             ext.onVirtualKeyboardAppear += OnVirtualKeyboardAppear;
             ext.onVirtualKeyboardDisappear += OnVirtualKeyboardDisappear;
             inputField.text = clubInfo.name;

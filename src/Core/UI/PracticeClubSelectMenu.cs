@@ -80,8 +80,9 @@ namespace Core.UI
                 // Copies the type into a local so each lambda keeps its own value instead of the
                 // loop variable.
                 CLUB_TYPE captureType = shotType;
-                // Listeners are added on every Init, so reopening the same instance makes one
-                // click run the handler more than once.
+                // Listeners of an earlier Init on this instance are dropped first, so one click runs
+                // the handler once.
+                myButton.onClick.RemoveAllListeners();
                 myButton.onClick.AddListener(() => { OnClubButtonPressed(child.transform, captureType); });
                 HighlightClubSelection(child.transform, captureType);
                 shotType++;

@@ -46,9 +46,8 @@ namespace Core.UI
         {
             this.clubResultList = clubResultList;
             sessionDate = this.clubResultList.startTime;
-            // The "tt" in the format adds AM/PM after a 24-hour hour, so 14:05 comes out as "14:05
-            // PM".
-            string dateString = sessionDate.ToString("yyyy/MM/dd HH:mm tt");
+            // A 12-hour hour with AM/PM, so 14:05 comes out as "02:05 PM".
+            string dateString = sessionDate.ToString("yyyy/MM/dd hh:mm tt");
             txtDate.text = LeanLocalization.GetTranslationText("DATE") + ": " + dateString;
             SettingMgr settingMgr = ServiceLocator.Get<SettingMgr>();
             // The switch starts from the last format the player saved.

@@ -200,7 +200,7 @@ namespace Core.UI
 
         /// <summary>
         /// Shows only the panel at index step, which must be a valid index into goSteps. It then
-        /// hooks keyboard handlers for that step's fields.
+        /// hooks keyboard handlers for that step's fields, once each however often the step is shown.
         /// </summary>
         private void SetStepActive(int step)
         {
@@ -214,6 +214,8 @@ namespace Core.UI
                 case 0:
                     foreach (var extension in inputFieldExtensions1)
                     {
+                        extension.onVirtualKeyboardAppear -= OnVirtualKeyboardAppear;
+                        extension.onVirtualKeyboardDisappear -= OnVirtualKeyboardDisappear;
                         extension.onVirtualKeyboardAppear += OnVirtualKeyboardAppear;
                         extension.onVirtualKeyboardDisappear += OnVirtualKeyboardDisappear;
                     }
@@ -222,6 +224,8 @@ namespace Core.UI
                 case 1:
                     foreach (var extension in inputFieldExtensions2)
                     {
+                        extension.onVirtualKeyboardAppear -= OnVirtualKeyboardAppear;
+                        extension.onVirtualKeyboardDisappear -= OnVirtualKeyboardDisappear;
                         extension.onVirtualKeyboardAppear += OnVirtualKeyboardAppear;
                         extension.onVirtualKeyboardDisappear += OnVirtualKeyboardDisappear;
                     }
