@@ -932,7 +932,7 @@ public class RIPE
      * @return error type       see RIPE_Errtype
      */
     [DllImport(library, CallingConvention = callingConvention, CharSet = charset, EntryPoint="RIPEBoxSetUserPersistentData")]
-    public static extern RIPEErrType RIPEBoxSetUserPersistentData([In]System.IntPtr ripeHnd, [In]byte data, [In] uint accessKey);
+    public static extern RIPEErrType RIPEBoxSetUserPersistentData([In]System.IntPtr ripeHnd, [In]byte[] data, [In] uint accessKey);
 
 
     /*! @fn RIPEBoxGetUserPersistentData(handle, out data)
@@ -1055,8 +1055,8 @@ public class RIPE
         [In, Out]ref float side,
         [In, Out]ref float maxHeight,
         [In, Out]ref float flightDuration,
-        [In, MarshalAs(UnmanagedType.LPStruct)] RIPESpeedParamsType speedAtIndex,
-        [In, MarshalAs(UnmanagedType.LPStruct)] RIPESpinParamsType spinAtIndex
+        [In, Out]ref RIPESpeedParamsType speedAtIndex,
+        [In, Out]ref RIPESpinParamsType spinAtIndex
         );
 
     /*! \ @fn RIPEGetFirmwareUpgradeProgress(handle, out progressPercent)
