@@ -94,7 +94,7 @@ namespace Sensor
             // The SDK fills pRipeHandle by ref, and every later SDK call passes it.
             RIPEErrType err = RIPEInit(ref pRipeHandle, pRipeInitParam);
 
-            RIPEStart(pRipeHandle);
+            if (err == RIPEErrType.RIPE_ERR_SUCCESS) RIPEStart(pRipeHandle);
 
             DorteviaLog.Info(TAG, "InitSensor called result: " + (err == RIPEErrType.RIPE_ERR_SUCCESS).ToString());
 
@@ -137,7 +137,7 @@ namespace Sensor
         {
             // HandlingCommUpdate appends to this list, so clearing it here keeps results from
             // earlier searches out.
-            boxInfos.Clear();
+            lock (boxInfos) boxInfos.Clear();
             DorteviaLog.Info(TAG, "DiscoverSensor called");
             RIPEErrType err = RIPEDiscover(pRipeHandle);
             DorteviaLog.Info(TAG, "DiscoverSensor called result: " + (err == RIPEErrType.RIPE_ERR_SUCCESS).ToString());
@@ -158,7 +158,7 @@ namespace Sensor
 
         public override BoxInfo[] GetSensorList()
         {
-            return boxInfos.ToArray();
+            lock (boxInfos) return boxInfos.ToArray();
         }
 
         public override BoxParams GetBoxParams()
@@ -317,10 +317,9 @@ namespace Sensor
             if (err != RIPEErrType.RIPE_ERR_SUCCESS)
             {
                 DorteviaLog.Error(TAG, string.Format("Discover Failed : {0}", err));
-                if (pnParam != IntPtr.Zero)
-                {
-                    Marshal.FreeHGlobal(pnParam);
-                }
+                // The list is the SDK's storage, not the app's to free; a failed call's list is
+                // not walked.
+                pnParam = IntPtr.Zero;
             }
             while (pnParam != IntPtr.Zero)
             {
@@ -330,7 +329,7 @@ namespace Sensor
                     name = Marshal.PtrToStringAnsi(type.data),
                     id = type.nodeID,
                 };
-                boxInfos.Add(boxInfo);
+                lock (boxInfos) boxInfos.Add(boxInfo);
                 // The chain ends at IntPtr.Zero, so an empty list adds nothing.
                 pnParam = type.nextNode;
             }
@@ -340,11 +339,11 @@ namespace Sensor
         void HandlingBoxStaticUpdate()
         {
             // The SDK writes into this buffer. PtrToStructure copies the struct out, so the buffer
-            // can be freed right after.
+            // can be freed right after. A failed read leaves the last parameters as they were.
             IntPtr pnParam = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(RIPEBoxStaticParamsType)));
             var err = RIPEGetBoxStaticData(pRipeHandle, pnParam);
             Debug.Log($"<color='red'>{err}</color>");
-            boxStaticParams = new BoxStaticParams((RIPEBoxStaticParamsType)Marshal.PtrToStructure(pnParam, typeof(RIPEBoxStaticParamsType)));
+            if (err == RIPEErrType.RIPE_ERR_SUCCESS) boxStaticParams = new BoxStaticParams((RIPEBoxStaticParamsType)Marshal.PtrToStructure(pnParam, typeof(RIPEBoxStaticParamsType)));
 
             Debug.Log("DORTEVIA Get: " + boxStaticParams.boxChannelNum);
             Marshal.FreeHGlobal(pnParam);
@@ -373,6 +372,7 @@ namespace Sensor
             Debug.Log("DORTEVIA: " + err);
             err = RIPESendBoxCommand(pRipeHandle, RIPEBoxCmdType.RIPE_CMD_SET_NWCONFIG);
             Debug.Log("DORTEVIA: " + err);
+            Marshal.FreeHGlobal(PSSID);
         }
 
         public override void SetDirectMode()
@@ -447,21 +447,26 @@ namespace Sensor
 
         /// <summary>
         /// Spin and flight are read together on spin-ready. The callback queues DATA_DONE only
-        /// after this returns, so consumers see all three sets filled.
+        /// after this returns, so consumers see all three sets filled; a failed read leaves its
+        /// set empty, as a failed speed read does.
         /// </summary>
         void HandlingSpinUpdate()
         {
             IntPtr pnParam = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(RIPESpinParamsType)));
             RIPESpinParamsType type = new RIPESpinParamsType();
-            RIPEGetSpinReadyData(pRipeHandle, pnParam);
-            type = (RIPESpinParamsType)Marshal.PtrToStructure(pnParam, typeof(RIPESpinParamsType));
+            if (RIPEGetSpinReadyData(pRipeHandle, pnParam) == 0)
+            {
+                type = (RIPESpinParamsType)Marshal.PtrToStructure(pnParam, typeof(RIPESpinParamsType));
+            }
             spinParams = new SpinParams(type);
             Marshal.FreeHGlobal(pnParam);
 
             pnParam = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(RIPEFlightParamsType)));
             RIPEFlightParamsType type2 = new RIPEFlightParamsType();
-            RIPEGetFlightDataSpeedAndSpin(pRipeHandle, pnParam);
-            type2 = (RIPEFlightParamsType)Marshal.PtrToStructure(pnParam, typeof(RIPEFlightParamsType));
+            if (RIPEGetFlightDataSpeedAndSpin(pRipeHandle, pnParam) == 0)
+            {
+                type2 = (RIPEFlightParamsType)Marshal.PtrToStructure(pnParam, typeof(RIPEFlightParamsType));
+            }
             flightParams = new FlightParams(type2);
             Marshal.FreeHGlobal(pnParam);
         }
@@ -478,10 +483,9 @@ namespace Sensor
             if (err != RIPEErrType.RIPE_ERR_SUCCESS)
             {
                 DorteviaLog.Error(TAG, string.Format("Discover Failed : {0}", err));
-                if (pnParam != IntPtr.Zero)
-                {
-                    Marshal.FreeHGlobal(pnParam);
-                }
+                // The list is the SDK's storage, not the app's to free; a failed call's list is
+                // not walked.
+                pnParam = IntPtr.Zero;
             }
             while (pnParam != IntPtr.Zero)
             {
