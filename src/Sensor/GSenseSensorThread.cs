@@ -73,6 +73,7 @@ namespace Sensor
         /// </summary>
         public static GSenseSensorThread instance = null;
         static _HANDLE_OF_EVENT handleOfEvent = default(_HANDLE_OF_EVENT);
+        static GBT.fnCallBack sdkCallback;
 
         IntPtr pGBTHandle;
         public void StartThread(fnCallBack cb)
@@ -158,16 +159,19 @@ namespace Sensor
                             this.FindSensor();
                             break;
                         case SDK_COMMAND.CONNECT:
-                            this.ConnectToSensor((BoxInfo)command.Value);
+                            // A refused connect is answered at once with no parameters; a
+                            // successful one is answered when the box's static data arrives.
+                            if (!this.ConnectToSensor((BoxInfo)command.Value)) PushResult(SDK_RESULT.CONNECT, null);
                             break;
                         case SDK_COMMAND.APPREADY:
                             this.AppReady();
                             break;
                     }
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
-                    break;
+                    // A failing command or result is reported and the loop goes on with the next.
+                    DorteviaLog.Error(TAG, e.ToString());
                 }
             }
         }
@@ -194,8 +198,8 @@ namespace Sensor
         static bool isRunning = false;
         static bool isInit = false;
         /// <summary>
-        /// Only a successful GBTInit sets isInit and posts a result; on failure nothing is posted,
-        /// and callers get no INIT result.
+        /// Only a successful GBTInit sets isInit; the INIT result says whether it succeeded, so a
+        /// caller can push INIT again after a failure.
         /// </summary>
         public void InitSensor()
         {
@@ -209,7 +213,10 @@ namespace Sensor
             IntPtr this_handle = System.Runtime.InteropServices.Marshal.AllocHGlobal(Marshal.SizeOf(handleOfEvent));
             GBT.GBTInitType gbtInitType = new GBT.GBTInitType();
             gbtInitType.handle = this_handle;
-            gbtInitType.callBack = new GBT.fnCallBack(SDKCallback);
+            // Kept in a static field: native code calls it for as long as the SDK runs, so the
+            // garbage collector must not take it.
+            sdkCallback = new GBT.fnCallBack(SDKCallback);
+            gbtInitType.callBack = sdkCallback;
             gbtInitType.generateFlightData = 1;
 
             GBT.GBTErrType res = GBT.GBTInit(ref pGBTHandle, gbtInitType);
@@ -221,6 +228,10 @@ namespace Sensor
             {
                 isInit = true;
                 PushResult(SDK_RESULT.INIT, true);
+            }
+            else
+            {
+                PushResult(SDK_RESULT.INIT, false);
             }
 
             Marshal.FreeHGlobal(this_handle);
@@ -244,7 +255,7 @@ namespace Sensor
         /// </summary>
         public void FindSensor()
         {
-            boxInfos.Clear();
+            lock (boxInfos) boxInfos.Clear();
 
             DorteviaLog.Info(TAG, "DiscoverSensor called");
 
@@ -267,7 +278,7 @@ namespace Sensor
 
         public BoxInfo[] GetSensorList()
         {
-            return boxInfos.ToArray();
+            lock (boxInfos) return boxInfos.ToArray();
         }
 
         public BoxParams GetBoxParams()
@@ -336,7 +347,7 @@ namespace Sensor
 
                 Debug.Log(nodeParam.data + "  " + nodeParam.nodeID);
 
-                boxInfos.Add(box);
+                lock (boxInfos) boxInfos.Add(box);
 
                 nodePtr = nodeParam.nextNode;
             };
@@ -354,7 +365,8 @@ namespace Sensor
             GBT.GBTErrType err = GBT.GBTGetBoxStaticData(pGBTHandle, pBoxStaticParams);
 
             Debug.Log(string.Format("<color='red'>{0}</color>", err));
-            boxStaticParams = new BoxStaticParams((GBT.GBTBoxStaticParamsType)Marshal.PtrToStructure(pBoxStaticParams, typeof(GBT.GBTBoxStaticParamsType)));
+            // A failed read leaves the last parameters as they were.
+            if (err == GBT.GBTErrType.GBT_ERR_SUCCESS) boxStaticParams = new BoxStaticParams((GBT.GBTBoxStaticParamsType)Marshal.PtrToStructure(pBoxStaticParams, typeof(GBT.GBTBoxStaticParamsType)));
             Debug.Log("DORTEVIA Get: " + boxStaticParams.boxChannelNum);
             Marshal.FreeHGlobal(pBoxStaticParams);
 
@@ -382,8 +394,14 @@ namespace Sensor
         /// Readings below this total speed are treated as weak and dropped.
         /// </summary>
         private const float SPEED_THRESHOLD = 22.369364f;
+        /// <summary>
+        /// Set when the speed or spin check rejects the shot, so its flight data is not reported
+        /// as an accepted shot; each shot's speed clears it.
+        /// </summary>
+        bool shotRejected = false;
         void HandlingSpeedUpdate()
         {
+            shotRejected = false;
             IntPtr pSpeed = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(GBT.GBTSpeedParamsType)));
 
             GBT.GBTSpeedParamsType speedData = new GBT.GBTSpeedParamsType();
@@ -401,6 +419,7 @@ namespace Sensor
             {
                 // A null SHOT_RESULT means the shot was rejected; the flight handler posts true
                 // for an accepted one.
+                shotRejected = true;
                 PushResult(SDK_RESULT.SHOT_RESULT, null);
                 return;
             }
@@ -414,14 +433,17 @@ namespace Sensor
 
             GBT.GBTSpinParamsType spinData = new GBT.GBTSpinParamsType();
             GBT.GBTErrType err = GBT.GBTGetSpinReadyData(pGBTHandle, pSpin);
-            // This read happens even when the SDK call fails, so it can copy whatever the buffer
-            // already held.
-            spinData = (GBT.GBTSpinParamsType)Marshal.PtrToStructure(pSpin, typeof(GBT.GBTSpinParamsType));
+            // A failed read leaves spinData at its defaults, which fail the confidence test.
+            if (err == GBT.GBTErrType.GBT_ERR_SUCCESS)
+            {
+                spinData = (GBT.GBTSpinParamsType)Marshal.PtrToStructure(pSpin, typeof(GBT.GBTSpinParamsType));
+            }
 
             Marshal.FreeHGlobal(pSpin);
 
             if(spinData.measurementConfidence < 1f)
             {
+                shotRejected = true;
                 PushResult(SDK_RESULT.SHOT_RESULT, null);
                 return;
             }
@@ -431,16 +453,23 @@ namespace Sensor
 
         void HandlingFLMUpdate()
         {
+            // A rejected shot already has its null result.
+            if (shotRejected) return;
+
             IntPtr pFlightModalParams = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(GBT.GBTFlightModalParamsType)));
 
             GBT.GBTFlightModalParamsType flightData = new GBT.GBTFlightModalParamsType();
             GBT.GBTErrType err = GBT.GBTGetFlightDataReady(pGBTHandle, pFlightModalParams);
-            flightData = (GBT.GBTFlightModalParamsType)Marshal.PtrToStructure(pFlightModalParams, typeof(GBT.GBTFlightModalParamsType));
+            if (err == GBT.GBTErrType.GBT_ERR_SUCCESS)
+            {
+                flightData = (GBT.GBTFlightModalParamsType)Marshal.PtrToStructure(pFlightModalParams, typeof(GBT.GBTFlightModalParamsType));
+            }
 
             Marshal.FreeHGlobal(pFlightModalParams);
 
             flightParams = new FlightParams(flightData);
-            PushResult(SDK_RESULT.SHOT_RESULT, true);
+            // A failed read leaves the flight empty and reports the shot rejected.
+            PushResult(SDK_RESULT.SHOT_RESULT, err == GBT.GBTErrType.GBT_ERR_SUCCESS ? (object)true : null);
         }
 
         /// <summary>
