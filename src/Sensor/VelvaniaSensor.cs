@@ -317,8 +317,11 @@ namespace Sensor
             if (err != RIPEErrType.RIPE_ERR_SUCCESS)
             {
                 DorteviaLog.Error(TAG, string.Format("Discover Failed : {0}", err));
-                // The list is the SDK's storage, not the app's to free; a failed call's list is
-                // not walked.
+                if (pnParam != IntPtr.Zero)
+                {
+                    Marshal.FreeHGlobal(pnParam);
+                }
+                // A failed call's list is not walked.
                 pnParam = IntPtr.Zero;
             }
             while (pnParam != IntPtr.Zero)
@@ -454,7 +457,7 @@ namespace Sensor
         {
             IntPtr pnParam = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(RIPESpinParamsType)));
             RIPESpinParamsType type = new RIPESpinParamsType();
-            if (RIPEGetSpinReadyData(pRipeHandle, pnParam) == 0)
+            if (RIPEGetSpinReadyData(pRipeHandle, pnParam) == RIPEErrType.RIPE_ERR_SUCCESS)
             {
                 type = (RIPESpinParamsType)Marshal.PtrToStructure(pnParam, typeof(RIPESpinParamsType));
             }
@@ -463,7 +466,7 @@ namespace Sensor
 
             pnParam = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(RIPEFlightParamsType)));
             RIPEFlightParamsType type2 = new RIPEFlightParamsType();
-            if (RIPEGetFlightDataSpeedAndSpin(pRipeHandle, pnParam) == 0)
+            if (RIPEGetFlightDataSpeedAndSpin(pRipeHandle, pnParam) == RIPEErrType.RIPE_ERR_SUCCESS)
             {
                 type2 = (RIPEFlightParamsType)Marshal.PtrToStructure(pnParam, typeof(RIPEFlightParamsType));
             }
@@ -483,8 +486,11 @@ namespace Sensor
             if (err != RIPEErrType.RIPE_ERR_SUCCESS)
             {
                 DorteviaLog.Error(TAG, string.Format("Discover Failed : {0}", err));
-                // The list is the SDK's storage, not the app's to free; a failed call's list is
-                // not walked.
+                if (pnParam != IntPtr.Zero)
+                {
+                    Marshal.FreeHGlobal(pnParam);
+                }
+                // A failed call's list is not walked.
                 pnParam = IntPtr.Zero;
             }
             while (pnParam != IntPtr.Zero)
