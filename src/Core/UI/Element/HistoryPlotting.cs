@@ -94,7 +94,8 @@ namespace Core.UI.Element
 
         private void ClearScale()
         {
-            if (settingMgr.settingInfo.distanceUnit == Sensor.Distance.UNIT.YARD)
+            // Undone whatever the unit is now, since the unit may have changed since the scaling.
+            if (unitScale != 1.0f)
             {
                 foreach (var tfScaler in tfScalers)
                 {
@@ -102,6 +103,7 @@ namespace Core.UI.Element
                 }
                 originalLineWidth *= unitScale;
                 highlightLineWidth *= unitScale;
+                unitScale = 1.0f;
             }
         }
 

@@ -75,9 +75,13 @@ namespace Core.UI.Element
         {
             foreach (HistoryTableRow row in historyRows)
             {
+                // Hidden at once, since the destroy waits for the frame's end and SetSize counts
+                // active rows.
+                row.gameObject.SetActive(false);
                 Destroy(row.gameObject);
             }
             historyRows.Clear();
+            selectedCount = 0;
         }
 
         //set data to history table
@@ -229,6 +233,8 @@ namespace Core.UI.Element
         public void OnBtnDelete(HistoryTableRow row)
         {
             historyRows.Remove(row);
+            if (row.isSelected) selectedCount--;
+            UpdateButtonStatus();
             Destroy(row.gameObject);
             // The row object is destroyed above, but its resultRowInfo is still read here and
             // below.

@@ -63,7 +63,7 @@ namespace Core.UI.Element
                     {
                         tfPositive.gameObject.SetActive(true);
                         tfNegative.gameObject.SetActive(false);
-                        tfPositive.GetChild(0).localRotation = Quaternion.Euler(new Vector3(0, 0, -absValue));
+                        tfPositive.GetChild(0).localRotation = Quaternion.Euler(new Vector3(0, 0, absValue));
                     }
                     break;
             }
