@@ -183,7 +183,7 @@ namespace Tests
         [Fact]
         public void LongestDriveTakesAlternateTurnsAndShowsOutOfBoundsAsOob()
         {
-            NewData(SESSION_TYPE.LONGEST_DRIVE, 2, 2, ChallengeData.SHOT_ORDER.ALTERNATIVE).rangeWidth = 10;
+            NewData(SESSION_TYPE.LONGEST_DRIVE, 2, 2, ChallengeData.SHOT_ORDER.ALTERNATIVE).rangeWidth = 15;
             Game.Start("CHALLENGE", noServer: true);
             // A press while the turn notice shows is not a shot.
             Assert.Equal("Round 1", Game.Line("turnNotice/round"));
@@ -196,8 +196,9 @@ namespace Tests
             {
                 string name = "P" + (i % 2 + 1);
                 Vector3 pos = Shot(name);
-                // The fairway is compared in metres: 5 either side of the centre line.
-                bool oob = Mathf.Abs(pos.x) > 5f;
+                // The fairway is 15 yards wide: 7.5 either side of the centre line (the driver lands
+                // 8 yards off it, 7.3 metres).
+                bool oob = Yards(Mathf.Abs(pos.x)) > 7.5f;
                 Assert.Equal(oob ? "OOB" : null, Game.Line("goOOBBoards/label"));
                 Assert.Equal(oob ? null : Mathf.RoundToInt(Yards(pos.magnitude)).ToString(), Game.Line("goLongestDriveScore/score"));
                 results.Add((name, oob ? -1 : Yards(pos.magnitude)));

@@ -582,9 +582,9 @@ namespace Core.Logic.Challenge
                         result *= (float)Distance.METER_2_YARD;
                     break;
                 case SESSION_TYPE.LONGEST_DRIVE:
-                    // rangeWidth is compared directly with scene meters, while the board width is
-                    // set in yards.
-                    if (Mathf.Abs(pos.x) > challengeData.rangeWidth * 1.0f / 2f)
+                    // rangeWidth is in yards, as the board width is set, and is converted to
+                    // scene meters.
+                    if (Mathf.Abs(pos.x) > (float)Distance.FromYards(challengeData.rangeWidth).TotalMeters / 2f)
                     {
                         result = -1;
                     }
