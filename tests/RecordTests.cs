@@ -58,6 +58,15 @@ namespace Tests
             store.DeleteResultData(driver);
             Assert.Equal(new[] { 1, 1 }, store.GetClubResults(session).Select(c => c.Count()));
 
+            // A shot stored with no flight points and no line points is read back with none.
+            ResultData empty = Shot(files[2]);
+            empty.flightParams.pts.Clear();
+            empty.linePoints.Clear();
+            store.AddShot(iron, empty);
+            ResultData emptyBack = store.GetClubResults(session)[1].resultSets[1];
+            Assert.Empty(emptyBack.flightParams.pts);
+            Assert.Empty(emptyBack.linePoints);
+
             store.DeleteClubResultList(session, SESSION_TYPE.PRACTICE);
             Assert.Empty(store.GetClubResults(session));
             Assert.Equal(0, store.CountAllSesstion(new System.Collections.Generic.List<SESSION_TYPE> { SESSION_TYPE.PRACTICE }));

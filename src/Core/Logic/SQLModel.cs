@@ -177,9 +177,8 @@ namespace Core.Logic
 		List<Point> GenerateListPoint()
 		{
 			List<Point> ptList = new List<Point> ();
-			// An empty pts splits into one empty field, and float.Parse of that throws, so a shot
-			// with no points cannot be read back through this path.
-			var parts = pts.Split ('|');
+			// Empty fields are dropped, so an empty pts (a shot with no points) gives no points.
+			var parts = pts.Split (new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
 			for (int i = 0; i < parts.Count (); i += 4) {
 				Vector3 newP = new Vector3 (float.Parse(parts.ElementAt(i)), float.Parse(parts.ElementAt(i + 1)), float.Parse(parts.ElementAt(i + 2)));
 				Point pt = new Point () { point = newP, time=float.Parse(parts.ElementAt(i+3))};
@@ -195,7 +194,7 @@ namespace Core.Logic
 		List<Vector3> GenerateLinePoints()
 		{
 			List<Vector3> ptList = new List<Vector3> ();
-			var parts = linePoints.Split ('|');
+			var parts = linePoints.Split (new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
 			// A field count that is not a multiple of three makes ElementAt go past the end and
 			// throw, so the write and read strides must stay in step.
 			for (int i = 0; i < parts.Count (); i += 3) {
