@@ -77,6 +77,7 @@ namespace Core.Logic
                 {
                     onBallMoved(isGround, previousPos, tfBallSimulationBody.position);
                 }
+                previousPos = tfBallSimulationBody.position;
                 if (didApplyEndForce)
                 {
                     if (ballBodyRigidbody.velocity.magnitude < MAG_STOP)
