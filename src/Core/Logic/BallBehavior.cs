@@ -162,8 +162,8 @@ namespace Core.Logic
         }
 
         /// <summary>
-        /// A call while the ball is flying is ignored. The terrain handlers are added on every
-        /// shot, so each shot on the same body adds them again.
+        /// A call while the ball is flying is ignored. The terrain handlers are taken off before
+        /// they are added, so a body shot again keeps one of each.
         /// </summary>
         public void Shoot(Sensor.SpinParams spin, Sensor.FlightParams flight, float _forceFactor)
         {
@@ -174,6 +174,8 @@ namespace Core.Logic
                 ballRadius = tfBallSimulationBody.GetComponent<SphereCollider>().radius;
                 ballBodyRigidbody = tfBallSimulationBody.GetComponent<Rigidbody>();
                 ballSimulator = tfBallSimulationBody.GetComponent<BallSimulator>();
+                ballSimulator.onTouchedTerrain -= OnTerrainContacted;
+                ballSimulator.onWillTouchTerrain -= OnTerrainWillContact;
                 ballSimulator.onTouchedTerrain += OnTerrainContacted;
                 ballSimulator.onWillTouchTerrain += OnTerrainWillContact;
 
@@ -217,6 +219,8 @@ namespace Core.Logic
                 ballRadius = tfBallSimulationBody.GetComponent<SphereCollider>().radius;
                 ballBodyRigidbody = tfBallSimulationBody.GetComponent<Rigidbody>();
                 ballSimulator = tfBallSimulationBody.GetComponent<BallSimulator>();
+                ballSimulator.onTouchedTerrain -= OnTerrainContacted;
+                ballSimulator.onWillTouchTerrain -= OnTerrainWillContact;
                 ballSimulator.onTouchedTerrain += OnTerrainContacted;
                 ballSimulator.onWillTouchTerrain += OnTerrainWillContact;
 
