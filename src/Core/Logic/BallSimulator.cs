@@ -29,6 +29,10 @@ namespace Core.Logic
             {
                 widthRateTweener.Kill();
             }
+            if (trajectoryEffect != null)
+            {
+                trajectoryEffect.Kill();
+            }
         }
         /// <summary>
         /// Reports a touch only when the ball leaves a contact that OnCollisionEnter marked, so a
@@ -61,6 +65,10 @@ namespace Core.Logic
 
             if ( isHighlighted )
             {
+                if (trajectoryEffect != null)
+                {
+                    trajectoryEffect.Kill();
+                }
                 trajectoryEffect = DOTween.To(value => {
                     Color oldColor = trailRenderer.endColor;
                     oldColor.a = value;
