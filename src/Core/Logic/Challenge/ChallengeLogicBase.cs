@@ -584,7 +584,7 @@ namespace Core.Logic.Challenge
                 case SESSION_TYPE.LONGEST_DRIVE:
                     // rangeWidth is in yards, as the board width is set, and is converted to
                     // scene meters.
-                    if (Mathf.Abs(pos.x) > (float)Distance.FromYards(challengeData.rangeWidth).TotalMeters / 2f)
+                    if (Mathf.Abs(pos.x) > challengeData.rangeWidth / (float)Distance.METER_2_YARD / 2f)
                     {
                         result = -1;
                     }
